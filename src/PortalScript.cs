@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class PortalScript : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	void OnTriggerEnter(Collider other)
+	{
+		// Only objects carrying PlayerController are reset; anything else passes through.
+		PlayerController ball = other.gameObject.GetComponent<PlayerController>();
+		if(ball != null)
+		{
+			ball.ResetBall();
+		}
+	}
+}

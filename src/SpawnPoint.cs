@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class SpawnPoint : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	void OnTriggerEnter(Collider other)
+	{
+		PlayerController ball = other.GetComponent<PlayerController>();
+		if(ball != null)
+		{
+			// The last spawn point touched replaces the previous one, whatever its distance.
+			ball.SpawnClosest = this;
+		}
+	}
+}
