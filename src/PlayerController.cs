@@ -91,6 +91,7 @@ public class PlayerController : MonoBehaviour {
     void Start() {
         // Reads saved options first so sensitivity, axis inversion and crosshair state apply
         // before the first frame.
+        CrossHair.active = false;
         LoadPref();
 
         if(CrossHair != null) {
@@ -99,8 +100,6 @@ public class PlayerController : MonoBehaviour {
             CrossHair.transform.parent = null;
             CrossHair.transform.position = new Vector3(0.5f, 0.5f, 0);
         }
-
-        CrossHair.active = false;
 
         instance = this;
 

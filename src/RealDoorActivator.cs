@@ -31,6 +31,7 @@ public class RealDoorActivator : ActivatorAction
 			if( !open )
 			{
 				audio.Play();
+				animation[animation.clip.name].speed = 1;
 				animation.Play();
 				animation.Rewind();
 				open = true;

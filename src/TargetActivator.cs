@@ -31,15 +31,15 @@ public class TargetActivator : MonoBehaviour {
     void OnCollisionEnter(Collision collision) {
         if(!mActivated)
         {
-            // Colour switches on any collision, even though only a ball activates the targets.
-            if(renderer != null) {
-                renderer.material.color = ColorActivated;
-                renderer.material.SetColor("_RimColor", RimCOlorActivated);
-            }
-
             ABall aball = collision.gameObject.GetComponent<ABall>();
             if(aball == null) {
                 return;
+            }
+
+            // Only a ball's hit switches the colour.
+            if(renderer != null) {
+                renderer.material.color = ColorActivated;
+                renderer.material.SetColor("_RimColor", RimCOlorActivated);
             }
 
             mActivated = true;

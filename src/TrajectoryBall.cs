@@ -264,6 +264,10 @@ public class TrajectoryBall : ABall{
     }
     
     void CreatePreview(){
+        GameObject lMarker = Instantiate(mPrefabParticulePreview) as GameObject;
+        lMarker.transform.parent = mTrajectoryPreview.transform;
+        lMarker.GetComponent<PreviewTrajectoryMover>().SetTrajectory(mTrajectory);
+        mPreviewCreated = true;
     }
 	
 	public void DeleteTrajectory(){

@@ -121,13 +121,12 @@ namespace UnityEngine
             GameObject go = pObject as GameObject;
             if (go != null) {
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-                foreach (Component c in go.mComponents.ToArray()) DestroyNow(c);
                 go.transform.parent = null;
+                foreach (Component c in go.mComponents.ToArray()) DestroyNow(c);
                 GameObject.sAll.Remove(go);
             } else {
                 MonoBehaviour b = pObject as MonoBehaviour;
                 if (b != null) b.Send("OnDestroy", null, false);
-                ((Component)pObject).gameObject.mComponents.Remove((Component)pObject);
             }
             pObject.mDestroyed = true;
         }
