@@ -73,4 +73,194 @@ public class PlayTests {
         Level.Click(0);
         Assert.Null(lBall.transform.parent);
     }
+
+    // Throws at 60 degrees and holds the frames until the ball is recalled at LimitTime and back in hand.
+    static float ThrowAndRecord(Level pLevel) {
+        pLevel.Ball.LimitTime = 1;
+        pLevel.Player.Angle.Current = 60;
+        Level.Click(0);
+        float lTop = 0;
+        for(int i = 0; i < 60; i++) {
+            Application.Step(0.02f);
+            lTop = Mathf.Max(lTop, pLevel.Player.CurrentBall.transform.position.y);
+        }
+        Level.Run(1);
+        return lTop;
+    }
+
+    static void Hold(int pButton, float pSeconds) {
+        Input.SetMouseButton(pButton, true);
+        Level.Run(pSeconds);
+        Input.SetMouseButton(pButton, false);
+    }
+
+    [Fact]
+    public void Job13_RightButtonFliesThePlayerAlongTheRecordedPathOncePerLanding() {
+        Level lLevel = Started(true);
+        float lTop = ThrowAndRecord(lLevel);
+        Assert.True(lLevel.Player.CurrentBall.rigidbody.isKinematic);
+
+        Input.SetMouseButton(1, true);
+        float lPlayerTop = 0;
+        for(int i = 0; i < 60; i++) {
+            Application.Step(0.02f);
+            lPlayerTop = Mathf.Max(lPlayerTop, lLevel.Player.transform.position.y);
+        }
+        Input.SetMouseButton(1, false);
+        Assert.Equal(lTop + 1, lPlayerTop, 1);
+        Assert.Equal("flying", lLevel.Player.FlyingSource.played[lLevel.Player.FlyingSource.played.Count - 1].name);
+        Assert.True(lLevel.Player.IsControlable);
+        Assert.True(lLevel.Player.mInertia.z > 0);
+
+        // In the air the effect is spent; after landing it can run again.
+        Application.Step(0.02f);
+        Input.SetMouseButton(1, true);
+        Application.Step(0.02f);
+        Assert.False(lLevel.Player.IsExternVelocityAffected);
+        Input.SetMouseButton(1, false);
+        Level.Run(3);
+        Input.SetMouseButton(1, true);
+        Application.Step(0.02f);
+        Assert.True(lLevel.Player.IsExternVelocityAffected);
+    }
+
+    [Fact]
+    public void Job13_FlightStopsOnReleaseOrAgainstAWallAndNeedsTheEffectAndAPath() {
+        Level lLevel = Started(false);
+        lLevel.Player.Angle.Current = 60;
+        Level.Click(0);
+        Level.Run(1.5f);
+        Assert.False(lLevel.Player.CurrentBall.rigidbody.isKinematic);
+
+        lLevel = Started(true);
+        ThrowAndRecord(lLevel);
+        Hold(1, 0.2f);
+        Level.Run(0.04f);
+        Assert.False(lLevel.Player.IsExternVelocityAffected);
+        Assert.True(lLevel.Player.mInertia.y > 0);
+
+        lLevel = Started(true);
+        ThrowAndRecord(lLevel);
+        Level.Box("Wall", new Vector3(0, 3, 1), new Vector3(10, 10, 0.2f));
+        Input.SetMouseButton(1, true);
+        Level.Run(0.6f);
+        Assert.Equal("off trajectory", lLevel.Player.FlyingSource.played[lLevel.Player.FlyingSource.played.Count - 1].name);
+        Assert.False(lLevel.Player.IsExternVelocityAffected);
+        Assert.True(lLevel.Player.transform.position.z < 0.5f);
+        Input.SetMouseButton(1, false);
+
+        lLevel = Started(true);
+        ThrowAndRecord(lLevel);
+        lLevel.Player.DeleteTrajectoryBall();
+        Hold(1, 0.1f);
+        Assert.Equal(1, lLevel.Player.transform.position.y, 2);
+    }
+
+    [Fact]
+    public void Job14_PreviewShowsTheLineTheDecalAndTheMarkerAndToggles() {
+        Level lLevel = Started(true);
+        Level.Box("Wall", new Vector3(0, 3, 5), new Vector3(10, 10, 0.2f));
+        ThrowAndRecord(lLevel);
+        GameObject lDecal = GameObject.Find("Decal(Clone)");
+        Assert.Equal(4.9f, lDecal.transform.position.z, 2);
+        Assert.Equal(-1, lDecal.transform.forward.z, 2);
+
+        ParticleSystem lLine = GameObject.Find("LinePreview").GetComponent<ParticleSystem>();
+        Assert.InRange(lLine.GetParticles(new ParticleSystem.Particle[100]), 45, 55);
+        GameObject lMarker = GameObject.Find("Marker(Clone)");
+        Assert.Equal(lLevel.Player.transform, lMarker.transform.parent.parent);
+        Vector3 lFrom = lMarker.transform.localPosition;
+        Level.Run(0.5f);
+        Assert.NotEqual(lFrom, lMarker.transform.localPosition);
+        Level.Run(3);
+        Assert.True(lMarker == null);
+
+        Level.Press(KeyCode.E);
+        Assert.NotNull(GameObject.Find("LinePreview"));
+        Level.Press(KeyCode.E);
+        Assert.Null(GameObject.Find("LinePreview"));
+        Assert.Null(GameObject.Find("LineToBall"));
+    }
+
+    [Fact]
+    public void Job15_ImpactPlaysOneClipOfTheMatchingSurfaceAFrame() {
+        Level lLevel = Started(false);
+        GameObject lBall = lLevel.Player.CurrentBall;
+        lBall.SendMessage("OnCollisionEnter", new Collision(lLevel.Floor));
+        lBall.SendMessage("OnCollisionEnter", new Collision(lLevel.Floor));
+        Application.Step(0.02f);
+        GameObject lPlayer = GameObject.Find("ContactSoundPlayer");
+        Assert.Equal("grass impact", lPlayer.audio.played[0].name);
+        Assert.Equal(0, lPlayer.audio.dopplerLevel);
+        lPlayer.name = "played";
+        Assert.Null(GameObject.Find("ContactSoundPlayer"));
+        Level.Run(1.1f);
+        Assert.True(lPlayer == null);
+
+        // No renderer: the sub-mesh of the layer-26 mesh under the ball gives the material.
+        GameObject lGround = Level.Box("Ground", Vector3.zero, Vector3.zero);
+        lGround.collider.enabled = false;
+        GameObject lMeshObject = Level.Make("Mesh", new Vector3(0, -1, 0), null);
+        lMeshObject.layer = 26;
+        Mesh lMesh = new Mesh();
+        lMesh.vertices = new Vector3[] { new Vector3(-9, 0, -9), new Vector3(-9, 0, 9), new Vector3(9, 0, 9), new Vector3(9, 0, -9) };
+        lMesh.SetTriangles(new int[] { 0, 1, 3 }, 0);
+        lMesh.SetTriangles(new int[] { 1, 2, 3 }, 1);
+        lMeshObject.AddComponent<MeshCollider>().sharedMesh = lMesh;
+        lMeshObject.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { new Material("Stone"), lLevel.Grass };
+        lBall.transform.parent = null;
+        lBall.transform.position = new Vector3(1, 1, 1);
+        lBall.SendMessage("OnCollisionEnter", new Collision(lGround, new ContactPoint { normal = Vector3.up }));
+        Assert.NotNull(GameObject.Find("ContactSoundPlayer"));
+        lBall.transform.position = new Vector3(-1, 1, -1);
+        Application.Step(0.02f);
+        GameObject.Find("ContactSoundPlayer").name = "played";
+        lBall.SendMessage("OnCollisionEnter", new Collision(lGround, new ContactPoint { normal = Vector3.up }));
+        Assert.Null(GameObject.Find("ContactSoundPlayer"));
+    }
+
+    [Fact]
+    public void Job16_DeathRespawnsAtTheLastSpawnPointAndSendsALoneBallBack() {
+        Level lLevel = Started(false);
+        SpawnPoint lCheckpoint = Level.Make("Checkpoint", new Vector3(5, 1, 5), null).AddComponent<SpawnPoint>();
+        lCheckpoint.gameObject.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Level.Click(0);
+        Level.Run(0.2f);
+        DeathTrigger lDeath = Level.Make("Death", Vector3.zero, null).AddComponent<DeathTrigger>();
+        lDeath.gameObject.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Assert.Equal(new Vector3(5, 1, 5), lLevel.Player.transform.position);
+        Assert.Equal("death", lLevel.Player.FlyingSource.clip.name);
+        Assert.True(lLevel.Player.CurrentBall.rigidbody.isKinematic);
+
+        Level.Run(1);
+        Level.Click(0);
+        lDeath.gameObject.SendMessage("OnTriggerEnter", lLevel.Player.CurrentBall.collider);
+        Assert.True(lLevel.Player.CurrentBall.rigidbody.isKinematic);
+
+        lLevel.Player.transform.position = new Vector3(0, -2000, 0);
+        Application.Step(0.02f);
+        Assert.Equal(new Vector3(5, 1, 5), lLevel.Player.transform.position);
+    }
+
+    [Fact]
+    public void Job17_PreferencesLoadAtStartAndProgressSavesOnANewHighestLevel() {
+        Level lLevel = Level.Build(false);
+        PlayerPrefs.SetFloat("mousesensitivity", 0.25f);
+        PlayerPrefs.SetInt("inverseY", 1);
+        PlayerPrefs.SetInt("crosshair", 1);
+        PlayerPrefs.SetInt("quality", 1);
+        PlayerPrefs.SetInt("maxLevel", 2);
+        Application.Step(0.02f);
+        Assert.Equal(0.25f, lLevel.Player.MouseSensivity);
+        Assert.True(lLevel.Player.InverseAxis);
+        Assert.True(lLevel.Player.CrossHair.active);
+        Assert.Equal(1, QualitySettings.GetQualityLevel());
+
+        Application.LoadLevel(5);
+        Application.Step(0.02f);
+        Assert.Equal(2, PlayerPrefs.GetInt("maxLevel"));
+        Application.LoadLevel(7);
+        Application.Step(0.02f);
+        Assert.Equal(3, PlayerPrefs.GetInt("maxLevel"));
+    }
 }
