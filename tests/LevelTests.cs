@@ -47,4 +47,121 @@ public class LevelTests {
         lTrigger.gameObject.SendMessage("OnTriggerEnter", lLevel.Player.collider);
         Assert.True(lLevel.Door.isActivated);
     }
+
+    static T Add<T>(string pName, Vector3 pPosition) where T : Component {
+        return Level.Make(pName, pPosition, null).AddComponent<T>();
+    }
+
+    [Fact]
+    public void Job19_ActionsOpenCloseTurnAndCollapse() {
+        Application.Reset();
+        ActivatorDoor lDoor = Add<ActivatorDoor>("Door", Vector3.zero);
+        Application.Step(0.02f);
+        lDoor.Activated();
+        Level.Run(1);
+        Assert.Equal(2, lDoor.transform.position.y, 3);
+
+        RealDoorActivator lRealDoor = Add<RealDoorActivator>("RealDoor", Vector3.zero);
+        lRealDoor.gameObject.AddComponent<AudioSource>().clip = Level.Clip("door");
+        lRealDoor.gameObject.AddComponent<Animation>().clip = new AnimationClip("open", 1);
+        AnimationState lState = lRealDoor.animation["open"];
+        float[] lEnds = { 1, 0, 1 };
+        foreach(float lEnd in lEnds) {
+            lRealDoor.Activated();
+            Level.Run(1.2f);
+            Assert.Equal(lEnd, lState.normalizedTime, 3);
+        }
+        Assert.Equal(3, lRealDoor.audio.played.Count);
+
+        RotatePlateform lRotate = Add<RotatePlateform>("Rotate", new Vector3(1, 0, 0));
+        lRotate.LocalRotationAxe = Vector3.up;
+        lRotate.Angle = 90;
+        lRotate.ActivatingSound = Level.Clip("on");
+        lRotate.DeactivatingSound = Level.Clip("off");
+        Application.Step(0.02f);
+        lRotate.Activated();
+        Assert.Equal(90, lRotate.transform.eulerAngles.y, 2);
+        lRotate.Activated();
+        Assert.True(lRotate.transform.rotation == Quaternion.identity);
+        Assert.Equal("off", lRotate.audio.played[1].name);
+
+        FallingBody lFalling = Add<FallingBody>("Falling", Vector3.zero);
+        Rigidbody lBody = Add<Rigidbody>("Body", new Vector3(0, 5, 0));
+        lBody.isKinematic = true;
+        lFalling.Bodies = new List<Rigidbody> { lBody };
+        lFalling.Ecroulements = new List<AudioSource> { Add<AudioSource>("Rumble", Vector3.zero) };
+        lFalling.Ecroulements[0].clip = Level.Clip("rumble");
+        MusiquePlayer.instance.audio.clip = Level.Clip("music");
+        MusiquePlayer.instance.audio.loop = true;
+        MusiquePlayer.instance.audio.Play();
+        lFalling.Activated();
+        Level.Run(0.5f);
+        Assert.True(lBody.transform.position.y < 4);
+        Assert.True(lFalling.Ecroulements[0].isPlaying);
+        Assert.False(MusiquePlayer.instance.audio.isPlaying);
+    }
+
+    static MovingPlateform Plateform(bool pLoop) {
+        MovingPlateform lPlateform = Level.Box("Plateform", new Vector3(0, -0.25f, 0), new Vector3(4, 0.5f, 4)).AddComponent<MovingPlateform>();
+        lPlateform.Speed = 2;
+        lPlateform.Loop = pLoop;
+        lPlateform.Points = new List<PlateformPoint>();
+        for(int i = 0; i < 3; i++) {
+            PlateformPoint lPoint = new PlateformPoint();
+            lPoint.Position = Level.Make("Point", new Vector3(2 * i, -0.25f, 0), null).transform;
+            lPoint.WaitTime = 0.5f;
+            lPlateform.Points.Add(lPoint);
+        }
+        return lPlateform;
+    }
+
+    [Fact]
+    public void Job20_PlatformVisitsItsPointsWaitsAndCarriesThePlayer() {
+        Level lLevel = Level.Build(false);
+        MovingPlateform lPlateform = Plateform(true);
+        Application.Step(0.02f);
+        lLevel.Player.SendMessage("OnTriggerEnter", lPlateform.collider);
+        // Arrives at 1 s, waits, arrives at the end at 2.5 s, waits, is back at 4 s.
+        float[] lXs = { 2, 4, 2 };
+        for(int i = 0; i < 3; i++) {
+            Level.Run(i == 0 ? 1.18f : 1.5f);
+            Assert.Equal(lXs[i], lPlateform.transform.position.x, 2);
+        }
+        Assert.Equal(2, lLevel.Player.transform.position.x, 1);
+        lLevel.Player.SendMessage("OnTriggerExit", lPlateform.collider);
+        Assert.Null(lLevel.Player.transform.parent);
+
+        Application.Reset();
+        lPlateform = Plateform(false);
+        lPlateform.Points[2].Position.rotation = Quaternion.AngleAxis(90, Vector3.up);
+        Level.Run(6);
+        Assert.Equal(4, lPlateform.transform.position.x, 3);
+        Assert.Equal(90, lPlateform.transform.eulerAngles.y, 1);
+        Assert.False(lPlateform.activated);
+
+        Application.Reset();
+        lPlateform = Plateform(false);
+        lPlateform.gameObject.AddComponent<PlateformActivator>();
+        Level.Run(1);
+        Assert.Equal(0, lPlateform.transform.position.x);
+        lPlateform.GetComponent<PlateformActivator>().Activated();
+        Level.Run(0.5f);
+        Assert.Equal(1, lPlateform.transform.position.x, 2);
+    }
+
+    [Fact]
+    public void Job21_BouncySurfacePushesALeavingBallAndGrillePushesThePlayer() {
+        Level lLevel = PlayTests.Started(false);
+        Level.Click(0);
+        Rigidbody lBall = lLevel.Player.CurrentBall.rigidbody;
+        BouncySurface lBouncy = Add<BouncySurface>("Bouncy", Vector3.zero);
+        lBall.velocity = new Vector3(0, 2, 0);
+        lBouncy.SendMessage("OnCollisionExit", new Collision(lLevel.Floor));
+        lBouncy.SendMessage("OnCollisionExit", new Collision(lBall.gameObject));
+        Assert.Equal(22, lBall.velocity.y, 3);
+
+        GrilleSlide lGrille = Add<GrilleSlide>("Grille", Vector3.zero);
+        lGrille.SendMessage("OnTriggerStay", lLevel.Player.collider);
+        Assert.Equal(-0.06f, lLevel.Player.transform.position.z, 3);
+    }
 }

@@ -5,7 +5,7 @@ using Xunit;
 
 // Jobs 11 to 17: the player, the ball, its recorded flight and what rests on them.
 public class PlayTests {
-    static Level Started(bool pEffect) {
+    public static Level Started(bool pEffect) {
         Level lLevel = Level.Build(pEffect);
         Level.Run(1.2f);
         return lLevel;
@@ -75,7 +75,7 @@ public class PlayTests {
     }
 
     // Throws at 60 degrees and holds the frames until the ball is recalled at LimitTime and back in hand.
-    static float ThrowAndRecord(Level pLevel) {
+    public static float ThrowAndRecord(Level pLevel) {
         pLevel.Ball.LimitTime = 1;
         pLevel.Player.Angle.Current = 60;
         Level.Click(0);
