@@ -164,4 +164,177 @@ public class LevelTests {
         lGrille.SendMessage("OnTriggerStay", lLevel.Player.collider);
         Assert.Equal(-0.06f, lLevel.Player.transform.position.z, 3);
     }
+
+    [Fact]
+    public void Job22_PowerEffectRunsItsSixSecondsOnceThenLightsTheProjector() {
+        Level lLevel = PlayTests.Started(false);
+        Level.Click(0);
+        GetPowerEffect lPower = Add<GetPowerEffect>("Power", Vector3.zero);
+        ParticleSystem lParticles = Add<ParticleSystem>("Particles", new Vector3(0, 0, 5));
+        lParticles.gameObject.active = false;
+        lParticles.SetParticles(new[] { new ParticleSystem.Particle { lifetime = 100, startLifetime = 1000 } }, 1);
+        lPower.PartSys = new List<ParticleSystem> { lParticles };
+        lPower.BallSystem = Add<ParticleSystem>("BallSystem", Vector3.zero);
+        lPower.Source = lPower.gameObject.AddComponent<AudioSource>();
+        lPower.Proj = Level.Make("Projector", Vector3.zero, null);
+        lPower.Proj.active = false;
+        Projector lProjector = lPower.Proj.AddComponent<Projector>();
+        lPower.Proj.AddComponent<ProjectorTurnOn>();
+        lPower.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        lPower.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Level.Run(3);
+        Assert.False(lLevel.Player.IsControlable);
+        Assert.True(lLevel.Player.CurrentBall.rigidbody.isKinematic);
+        ParticleSystem.Particle[] lPulled = new ParticleSystem.Particle[1];
+        lParticles.GetParticles(lPulled);
+        Assert.True(Vector3.Distance(lPulled[0].position, lLevel.Player.CurrentBall.transform.position) < 0.1f);
+        Assert.Equal(11, GameObject.Find("LightBall").light.intensity, 0);
+        Assert.Equal(0.5f, lLevel.Ball.MeshObj.renderer.material.GetColor("_diffusecolor").r, 1);
+        Level.Run(3.1f);
+        Assert.True(lLevel.Player.IsControlable);
+        Assert.False(lParticles.gameObject.active);
+        Assert.Equal(new Vector3(0, 0.6f, 0), lLevel.Player.AttachedCamera.transform.localPosition);
+        Level.Run(3);
+        Assert.True(lProjector.enabled);
+        Assert.Single(lPower.Source.played);
+    }
+
+    static void FireTwo(Level pLevel, bool pFlies) {
+        Input.SetMouseButton(1, true);
+        Application.Step(0.02f);
+        Assert.Equal(pFlies, pLevel.Player.IsExternVelocityAffected);
+        Input.SetMouseButton(1, false);
+        Level.Run(2);
+    }
+
+    [Fact]
+    public void Job23_EnablerSwitchesTheEffectAndPortalResetsTheBall() {
+        Level lLevel = PlayTests.Started(true);
+        PlayTests.ThrowAndRecord(lLevel);
+        Add<BallEffectEnabler>("Off", Vector3.zero).SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Assert.False(lLevel.Player.EnableBallEffect);
+        BallEffectEnabler lOn = Add<BallEffectEnabler>("On", Vector3.zero);
+        lOn.EnableEffect = true;
+        lOn.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Assert.True(lLevel.Player.EnableBallEffect);
+        FireTwo(lLevel, false);
+
+        PlayTests.ThrowAndRecord(lLevel);
+        Add<PortalScript>("Portal", Vector3.zero).SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        FireTwo(lLevel, false);
+        PlayTests.ThrowAndRecord(lLevel);
+        FireTwo(lLevel, true);
+    }
+
+    [Fact]
+    public void Job24_OneMusicPlayerCrossFadesStartsAndSwitchesOnLoading() {
+        Level lLevel = PlayTests.Started(false);
+        AudioSource lMusic = MusiquePlayer.instance.audio;
+        Assert.Equal(lLevel.Player.MusiqueLevel, lMusic.clip);
+        Assert.True(lMusic.loop && lMusic.isPlaying);
+        MusiquePlayer lCopy = Add<AudioSource>("Copy", Vector3.zero).gameObject.AddComponent<MusiquePlayer>();
+        Application.Step(0.02f);
+        Assert.True(lCopy == null);
+        Assert.Equal(lMusic, MusiquePlayer.instance.audio);
+
+        CrossFadeMusic lFade = Add<CrossFadeMusic>("Fade", Vector3.zero);
+        lFade.TimeToFade = 2;
+        lFade.NewMusic = Level.Clip("new music");
+        lFade.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Level.Run(0.9f);
+        lFade.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Assert.Equal(0.05f, lMusic.volume, 1);
+        Level.Run(1.2f);
+        Assert.Equal("new music", lMusic.clip.name);
+        Assert.Equal(0.5f, lMusic.volume, 1);
+
+        lMusic.Stop();
+        Add<StartStopMusic>("Start", Vector3.zero).SendMessage("OnTriggerEnter", lLevel.Floor.collider);
+        Assert.True(lMusic.isPlaying);
+
+        LoadingLevel lLoading = Add<LoadingLevel>("Loading", Vector3.zero);
+        lLoading.Name = "Tower";
+        lLoading.LoadingText = Add<GUIText>("Text", Vector3.zero);
+        lLoading.restartMusique = true;
+        lLoading.MusiqueToStart = Level.Clip("tower music");
+        Application.SetStreamProgress("Tower", 0.5f);
+        lLoading.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        lLoading.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Level.Run(0.3f);
+        Assert.Equal(0.2f, lMusic.volume, 1);
+        Level.Run(1);
+        Assert.Equal(1, lLevel.Player.BlackVeil.color.a, 1);
+        Assert.Equal("Loading 50", lLoading.LoadingText.text);
+        Assert.False(lLevel.Player.IsControlable);
+        Application.SetStreamProgress("Tower", 1);
+        Level.Run(0.2f);
+        Assert.Equal("Tower", Application.loadedLevelName);
+        Assert.Equal("tower music", lMusic.clip.name);
+        Assert.Equal(0.5f, lMusic.volume, 1);
+        Assert.True(lLevel.Player.IsControlable);
+    }
+
+    [Fact]
+    public void Job25_EffectsFadeShowDustRemoveThemselvesSpiralAndSendMessages() {
+        Application.Reset();
+        FadeScreen lFade = Add<GUITexture>("Overlay", Vector3.zero).gameObject.AddComponent<FadeScreen>();
+        lFade.FadeInTime = 1;
+        lFade.Duration = 2;
+        lFade.FadeOutTime = 1;
+        float[] lAlphas = { 0.5f, 0, 0.5f };
+        for(int i = 0; i < 3; i++) {
+            Level.Run(i == 0 ? 0.5f : 1.5f);
+            Assert.Equal(lAlphas[i], lFade.guiTexture.color.a, 1);
+        }
+        Level.Run(0.6f);
+        Assert.Equal(1, lFade.guiTexture.color.a, 1);
+        Assert.False(lFade.gameObject.active);
+        FadeScreen lHold = Add<GUITexture>("Hold", Vector3.zero).gameObject.AddComponent<FadeScreen>();
+        lHold.Duration = 1;
+        Level.Run(0.5f);
+        Assert.Equal(0, lHold.guiTexture.color.a);
+        Level.Run(0.6f);
+        Assert.True(lHold == null);
+
+        Dust lDust = Add<Dust>("Dust", Vector3.zero);
+        lDust.Particles = Level.Make("Particles", Vector3.zero, null);
+        lDust.Particles.active = false;
+        lDust.ecroulSrc = new List<AudioSource> { Add<AudioSource>("Boom", Vector3.zero) };
+        lDust.krrSnd = new List<AudioSource> { Add<AudioSource>("Krr", Vector3.zero) };
+        lDust.BoomSnd = Level.Clip("boom");
+        lDust.SendMessage("OnTriggerEnter", lDust.gameObject.AddComponent<BoxCollider>());
+        Assert.True(lDust.Particles.active);
+        Assert.Equal("boom", lDust.ecroulSrc[0].played[0].name);
+        Level.Run(0.5f);
+        Assert.Equal(0.5f, lDust.krrSnd[0].volume, 1);
+        Level.Run(0.6f);
+        Assert.True(lDust == null);
+
+        FrameCountDeleter lDeleter = Add<FrameCountDeleter>("Deleter", Vector3.zero);
+        lDeleter.nbFrameBeforeDeletion = 5;
+        Level.Run(0.1f + 0.9f);
+        Assert.True(lDeleter != null);
+        Level.Run(0.2f);
+        Assert.True(lDeleter == null);
+
+        ParticulesToGoal lSpiral = Add<ParticulesToGoal>("Spiral", Vector3.zero);
+        lSpiral.gameObject.AddComponent<ParticleSystem>().SetParticles(new[] { new ParticleSystem.Particle { velocity = Vector3.right, lifetime = 5, startLifetime = 10 } }, 1);
+        lSpiral.Goal = Level.Make("Goal", new Vector3(0, 10, 0), null);
+        Level.Run(0.04f);
+        ParticleSystem.Particle[] lParticle = new ParticleSystem.Particle[1];
+        lSpiral.GetComponent<ParticleSystem>().GetParticles(lParticle);
+        Assert.Equal(5, lParticle[0].position.y, 1);
+        Assert.Equal(1, new Vector3(lParticle[0].position.x, 0, lParticle[0].position.z).magnitude, 1);
+
+        GameObject lRoom = Level.Make("Room", Vector3.zero, null);
+        lRoom.AddComponent<StartStopMusic>();
+        MessageTrigger lTrigger = Level.Make("Trigger", Vector3.zero, lRoom.transform).AddComponent<MessageTrigger>();
+        lTrigger.Function = "StartMusic";
+        MusiquePlayer.instance.audio.clip = Level.Clip("music");
+        lTrigger.SendMessage("OnTriggerEnter", lRoom.AddComponent<BoxCollider>());
+        Assert.False(MusiquePlayer.instance.audio.isPlaying);
+        lRoom.layer = 12;
+        lTrigger.SendMessage("OnTriggerEnter", lRoom.collider);
+        Assert.True(MusiquePlayer.instance.audio.isPlaying);
+    }
 }
