@@ -194,7 +194,8 @@ public class LevelTests {
         Assert.True(lLevel.Player.IsControlable);
         Assert.False(lParticles.gameObject.active);
         Assert.Equal(new Vector3(0, 0.6f, 0), lLevel.Player.AttachedCamera.transform.localPosition);
-        Level.Run(3);
+        // Flickers for at most 1.2 + 2 + 0.6 s of frames, then stays on.
+        Level.Run(4);
         Assert.True(lProjector.enabled);
         Assert.Single(lPower.Source.played);
     }

@@ -70,7 +70,7 @@ public class MenuTests {
 
         ContinueButton lContinue = Button<ContinueButton>();
         lContinue.gameObject.SendMessage("OnMouseOver");
-        Assert.Equal(Color.black, lContinue.guiText.material.color);
+        Assert.Equal(new Color(0, 0, 0), lContinue.guiText.material.color);
     }
 
     [Fact]
@@ -119,7 +119,7 @@ public class MenuTests {
     public void Job05_ContinueLoadsTheSavedLevelPlusFour() {
         Application.Reset();
         ContinueButton lButton = Button<ContinueButton>();
-        Assert.Equal(Color.black, lButton.guiText.material.color);
+        Assert.Equal(new Color(0, 0, 0), lButton.guiText.material.color);
         Assert.Equal(-1, Click(lButton, 1));
         PlayerPrefs.SetInt("maxLevel", 2);
         Assert.Equal(6, Click(lButton, 1));

@@ -145,7 +145,6 @@ namespace UnityEngine
         public Color(float pR, float pG, float pB) : this(pR, pG, pB, 1) { }
         public Color(float pR, float pG, float pB, float pA) { r = pR; g = pG; b = pB; a = pA; }
         public static Color white { get { return new Color(1, 1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0, 1); } }
         public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 

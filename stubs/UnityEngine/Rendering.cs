@@ -97,7 +97,7 @@ namespace UnityEngine
         public Mesh mesh;
     }
 
-    public enum LightType { Spot, Directional, Point }
+    public enum LightType { Point }
 
     public class Light : Behaviour
     {
