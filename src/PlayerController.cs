@@ -89,8 +89,8 @@ public class PlayerController : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        // Reads saved options first so sensitivity, axis inversion and crosshair state apply
-        // before the first frame.
+        // The crosshair starts hidden, then saved options are read so sensitivity, axis inversion
+        // and crosshair state apply before the first frame.
         CrossHair.active = false;
         LoadPref();
 
