@@ -34,15 +34,10 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
 
-        public static Object Instantiate(Object original) { return Instantiate(original, null); }
+        public static Object Instantiate(Object original) { return GameObject.Clone((GameObject)original, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            return Instantiate(original, (Action<GameObject>)(go => { go.transform.position = position; go.transform.rotation = rotation; }));
-        }
-        static Object Instantiate(Object original, Action<GameObject> pPlace)
-        {
-            GameObject lCopy = GameObject.Clone((GameObject)original, pPlace);
-            return lCopy;
+            return GameObject.Clone((GameObject)original, go => { go.transform.position = position; go.transform.rotation = rotation; });
         }
 
         // Takes effect at the end of the frame.
