@@ -64,16 +64,16 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             foreach (MonoBehaviour b in Behaviours(false)) {
                 b.mStarted = true;
-                b.Send("Start", null, false);
+                b.Send("Start");
             }
             if (Time.deltaTime > 0) {
-                foreach (MonoBehaviour b in Behaviours(true)) b.Send("FixedUpdate", null, false);
+                foreach (MonoBehaviour b in Behaviours(true)) b.Send("FixedUpdate");
                 foreach (GameObject go in GameObject.sAll.ToArray()) {
                     Rigidbody r = go.GetComponent<Rigidbody>();
                     if (r != null) r.Integrate(Time.deltaTime);
                 }
             }
-            foreach (MonoBehaviour b in Behaviours(true)) b.Send("Update", null, false);
+            foreach (MonoBehaviour b in Behaviours(true)) b.Send("Update");
             foreach (GameObject go in GameObject.sAll.ToArray()) {
                 if (go.live) foreach (Component c in go.mComponents.ToArray()) c.EngineStep(Time.deltaTime);
             }
@@ -82,7 +82,7 @@ namespace UnityEngine
             }
             sCoroutines.RemoveAll(c => c.done || c.mOwner == null);
             GUILayout.BeginPass();
-            foreach (MonoBehaviour b in Behaviours(true)) b.Send("OnGUI", null, false);
+            foreach (MonoBehaviour b in Behaviours(true)) b.Send("OnGUI");
             GUILayout.EndPass();
             while (sToDestroy.Count > 0) {
                 Object o = sToDestroy[0];
@@ -96,7 +96,7 @@ namespace UnityEngine
                 sPendingName = null;
                 if (sPendingOperation != null) sPendingOperation.isDone = true;
                 sPendingOperation = null;
-                foreach (MonoBehaviour b in Behaviours(true)) b.Send("OnLevelWasLoaded", loadedLevel, true);
+                foreach (MonoBehaviour b in Behaviours(true)) b.Send("OnLevelWasLoaded", loadedLevel);
             }
             Input.EndFrame();
         }
@@ -126,7 +126,7 @@ namespace UnityEngine
                 GameObject.sAll.Remove(go);
             } else {
                 MonoBehaviour b = pObject as MonoBehaviour;
-                if (b != null) b.Send("OnDestroy", null, false);
+                if (b != null) b.Send("OnDestroy");
             }
             pObject.mDestroyed = true;
         }

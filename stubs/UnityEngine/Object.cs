@@ -19,7 +19,6 @@ namespace UnityEngine
     public class Object
     {
         internal bool mDestroyed;
-        internal bool mDestroyPending;
         public virtual string name { get; set; }
 
         // A destroyed object compares equal to null and tests false.
@@ -43,10 +42,7 @@ namespace UnityEngine
         // Takes effect at the end of the frame.
         public static void Destroy(Object obj)
         {
-            if (obj != null) {
-                obj.mDestroyPending = true;
-                Application.sToDestroy.Add(obj);
-            }
+            if (obj != null) Application.sToDestroy.Add(obj);
         }
 
         public static void DontDestroyOnLoad(Object target) { }
@@ -97,7 +93,7 @@ namespace UnityEngine
                 if (!lWasLive && live) {
                     foreach (Component c in mComponents.ToArray()) {
                         MonoBehaviour b = c as MonoBehaviour;
-                        if (b != null && b.enabled) b.Send("OnEnable", null, false);
+                        if (b != null && b.enabled) b.Send("OnEnable");
                     }
                 }
             }
@@ -119,10 +115,7 @@ namespace UnityEngine
             c.gameObject = this;
             mComponents.Add(c);
             MonoBehaviour b = c as MonoBehaviour;
-            if (b != null && inScene) {
-                b.Send("Awake", null, false);
-                if (live && b.enabled) b.Send("OnEnable", null, false);
-            }
+            if (b != null && inScene) b.Awaken();
             return c;
         }
 
@@ -146,7 +139,7 @@ namespace UnityEngine
         {
             foreach (Component c in mComponents.ToArray()) {
                 MonoBehaviour b = c as MonoBehaviour;
-                if (b != null && !b.mDestroyed) b.Send(methodName, value, value != null);
+                if (b != null && !b.mDestroyed) b.Send(methodName, value);
             }
         }
 
@@ -169,10 +162,7 @@ namespace UnityEngine
                 MonoBehaviour b = o as MonoBehaviour;
                 if (b != null) { b.Remap(lMap); lBehaviours.Add(b); }
             }
-            foreach (MonoBehaviour b in lBehaviours) {
-                b.Send("Awake", null, false);
-                if (b.gameObject.live && b.enabled) b.Send("OnEnable", null, false);
-            }
+            foreach (MonoBehaviour b in lBehaviours) b.Awaken();
             return lRoot;
         }
 
@@ -241,7 +231,7 @@ namespace UnityEngine
                 bool lWas = mEnabled;
                 mEnabled = value;
                 MonoBehaviour b = this as MonoBehaviour;
-                if (!lWas && value && b != null && gameObject.live) b.Send("OnEnable", null, false);
+                if (!lWas && value && b != null && gameObject.live) b.Send("OnEnable");
             }
         }
     }
@@ -249,10 +239,17 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool mStarted;
+
+        // A new behaviour wakes at once, and is enabled when its object is live.
+        internal void Awaken()
+        {
+            Send("Awake");
+            if (enabled && gameObject.live) Send("OnEnable");
+        }
         static Dictionary<string, MethodInfo> sMessages = new Dictionary<string, MethodInfo>();
 
         // Found by name on the most derived class first, private ones included, with or without their one parameter.
-        internal void Send(string pName, object pArg, bool pHasArg)
+        internal void Send(string pName, object pArg = null)
         {
             string lKey = GetType().FullName + "." + pName;
             MethodInfo lMethod;
