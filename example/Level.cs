@@ -49,7 +49,7 @@ public class Level {
 
     public static Level Build(bool pBallEffect) {
         Application.Reset();
-        Application.levelCount = 10;
+        Application.levelNames = new string[] { "Title", "Menu", "Credits", "Story", "Level1", "Level2", "Level3", "Level4", "Level5", "End" };
         Level lLevel = new Level();
 
         lLevel.Floor = Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(60, 1, 60));
@@ -102,8 +102,9 @@ public class Level {
         lCtrl.DeltaBeforeFalling = 0.3f;
         lCtrl.HasBall = true;
         lCtrl.EnableBallEffect = pBallEffect;
-        lCtrl.SpawnClosest = lLevel.Spawn;
         lLevel.Player = lCtrl;
+        // As the level starts, the engine reports the player inside the spawn point's trigger.
+        lLevel.Spawn.SendMessage("OnTriggerEnter", lPlayer.collider);
 
         // A target wired to a door.
         lLevel.Door = Box("Door", new Vector3(3, 1, 10), new Vector3(2, 2, 0.2f)).AddComponent<ActivatorDoor>();

@@ -254,11 +254,11 @@ public class LevelTests {
         Assert.True(lMusic.isPlaying);
 
         LoadingLevel lLoading = Add<LoadingLevel>("Loading", Vector3.zero);
-        lLoading.Name = "Tower";
+        lLoading.Name = "Level2";
         lLoading.LoadingText = Add<GUIText>("Text", Vector3.zero);
         lLoading.restartMusique = true;
         lLoading.MusiqueToStart = Level.Clip("tower music");
-        Application.SetStreamProgress("Tower", 0.5f);
+        Application.SetStreamProgress("Level2", 0.5f);
         lLoading.SendMessage("OnTriggerEnter", lLevel.Player.collider);
         lLoading.SendMessage("OnTriggerEnter", lLevel.Player.collider);
         Level.Run(0.3f);
@@ -267,9 +267,9 @@ public class LevelTests {
         Assert.Equal(1, lLevel.Player.BlackVeil.color.a, 1);
         Assert.Equal("Loading 50", lLoading.LoadingText.text);
         Assert.False(lLevel.Player.IsControlable);
-        Application.SetStreamProgress("Tower", 1);
+        Application.SetStreamProgress("Level2", 1);
         Level.Run(0.2f);
-        Assert.Equal("Tower", Application.loadedLevelName);
+        Assert.Equal("Level2", Application.loadedLevelName);
         Assert.Equal("tower music", lMusic.clip.name);
         Assert.Equal(0.5f, lMusic.volume, 1);
         Assert.True(lLevel.Player.IsControlable);

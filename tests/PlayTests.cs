@@ -72,6 +72,7 @@ public class PlayTests {
         Assert.True(lBall.GetComponent<ABall>().mIsLaunchable);
         Level.Click(0);
         Assert.Null(lBall.transform.parent);
+        Assert.Equal(14.14f, lBall.rigidbody.velocity.z, 1);
     }
 
     // Throws at 60 degrees and holds the frames until the ball is recalled at LimitTime and back in hand.
@@ -259,8 +260,12 @@ public class PlayTests {
         Application.LoadLevel(5);
         Application.Step(0.02f);
         Assert.Equal(2, PlayerPrefs.GetInt("maxLevel"));
-        Application.LoadLevel(7);
-        Application.Step(0.02f);
+        // The way out of a level loads the next one by name.
+        Level.Run(1.2f);
+        LoadingLevel lExit = Level.Make("Exit", Vector3.zero, null).AddComponent<LoadingLevel>();
+        lExit.Name = "Level4";
+        lExit.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Level.Run(1.2f);
         Assert.Equal(3, PlayerPrefs.GetInt("maxLevel"));
     }
 }

@@ -15,8 +15,9 @@ namespace UnityEngine
         static string sPendingName;
         static AsyncOperation sPendingOperation;
 
-        // Set by the host.
-        public static int levelCount = 1;
+        // Set by the host: the build's scene names, in build order.
+        public static string[] levelNames;
+        public static int levelCount { get { return levelNames.Length; } }
         public static bool isWebPlayer { get { return false; } }
         public static bool isEditor { get { return false; } }
         // Read by the host: the last scene loaded and whether Quit was asked.
@@ -40,7 +41,7 @@ namespace UnityEngine
             sPendingLevel = -1;
             sPendingName = null;
             sPendingOperation = null;
-            levelCount = 1;
+            levelNames = new string[] { "Main" };
             loadedLevel = -1;
             loadedLevelName = null;
             hasQuit = false;
@@ -131,8 +132,18 @@ namespace UnityEngine
             pObject.mDestroyed = true;
         }
 
-        public static void LoadLevel(int index) { sPendingLevel = index; }
-        public static void LoadLevel(string name) { sPendingName = name; }
+        // A scene loaded by index reports its name, one loaded by name its index.
+        public static void LoadLevel(int index)
+        {
+            sPendingLevel = index;
+            sPendingName = index < levelNames.Length ? levelNames[index] : null;
+        }
+
+        public static void LoadLevel(string name)
+        {
+            sPendingName = name;
+            sPendingLevel = Array.IndexOf(levelNames, name);
+        }
 
         public static AsyncOperation LoadLevelAsync(int index)
         {

@@ -178,9 +178,16 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public float mass = 1;
-        public bool isKinematic;
         public bool useGravity = true;
         Vector3 mForce;
+        bool mKinematic;
+
+        // A body made kinematic stops: its velocities are zeroed.
+        public bool isKinematic
+        {
+            get { return mKinematic; }
+            set { mKinematic = value; if (value) velocity = angularVelocity = Vector3.zero; }
+        }
 
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
