@@ -35,8 +35,8 @@ public class TrajectoryBall : ABall{
 	bool mEffectUsable = true;
 	
 	/// <summary>
-	/// The setter calls TogglePreview, which requires mTrajectoryPreview and mLineToBallGO to
-	/// exist, so it is only usable after Spawned.
+	/// The setter calls TogglePreview, which does nothing before the first Spawned has made the
+	/// preview.
 	/// </summary>
 	public bool enableTrajectory{
 		get{ return mEnableTrajectory; }
@@ -126,6 +126,10 @@ public class TrajectoryBall : ABall{
     }
     
     public override void Unspawned(){
+        // A ball never thrown has no creator, path or preview yet: there is nothing to recall.
+        if(mCreator == null){
+            return;
+        }
         base.Unspawned();
 
         CreateLinePreview();
@@ -176,7 +180,7 @@ public class TrajectoryBall : ABall{
         if(!mIsSpawned && mTrajectory.Size != 0){
             if(!mPreviewCreated){
                 CreatePreview();
-                mLineToBallGO.active = true;
+                TogglePreview(true);
             }
             
             if(transform.parent != null){
@@ -217,6 +221,9 @@ public class TrajectoryBall : ABall{
     }
     
     public override void ResetBall(){
+        if(mCreator == null){
+            return;
+        }
         CleanUp();
 		if(mTrajectoryPreview != null){
 			foreach(Transform child in mTrajectoryPreview.transform){
@@ -225,6 +232,7 @@ public class TrajectoryBall : ABall{
 		}
         mTrajectory.Init();
         mLineToBallGO.active = false;
+        mInstantiateDecal.SetActiveRecursively(false);
     }
 
     void FixedUpdate(){
@@ -238,6 +246,9 @@ public class TrajectoryBall : ABall{
     }
 	
 	void TogglePreview(bool pValue){
+		if(mTrajectoryPreview == null){
+			return;
+		}
 		mEnableTrajectory = pValue;
 		mTrajectoryPreview.SetActiveRecursively(pValue);
         mLineToBallGO.active = pValue;
@@ -304,7 +315,7 @@ public class TrajectoryBall : ABall{
 		mCreator.FlyingSource.audio.pitch = 0.9f;
 		mCreator.FlyingSource.audio.Play();
 
-		while(mTrajectory.GetNextRaw(out lPos, out lTime) && mCreator.isTrajectoryPressed){
+		while(mTrajectory.GetNextRaw(out lPos, out lTime) && mCreator.isTrajectoryPressed && mCreator.IsExternVelocityAffected){
 			// This branch is never taken, because lTimer advances only by frame time, so points
 			// are consumed one per frame regardless of their recorded times.
 			if(lTime < lTimer){
@@ -323,10 +334,11 @@ public class TrajectoryBall : ABall{
 		}
 
 		// Leaving early carries momentum toward the next point. When the path has run out, inertia
-		// is taken from the second-to-last point toward the player instead.
-		if(mTrajectory.GetNextRaw(out lPos, out lTime)){
+		// is taken from the second-to-last point toward the player instead. A flight ended elsewhere
+		// (a reset or a respawn) carries none.
+		if(mCreator.IsExternVelocityAffected && mTrajectory.GetNextRaw(out lPos, out lTime)){
 			mCreator.mInertia = lNewLocalToWorld.MultiplyPoint(lPos) + new Vector3(0,1,0) - mCreator.transform.position;
-		} else {
+		} else if(mCreator.IsExternVelocityAffected) {
 			mCreator.mInertia = mCreator.transform.position - (lNewLocalToWorld.MultiplyPoint(mTrajectory.GetRaw(mTrajectory.Size - 2)) + new Vector3(0,1,0));
 		}
 

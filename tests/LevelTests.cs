@@ -168,7 +168,6 @@ public class LevelTests {
     [Fact]
     public void Job22_PowerEffectRunsItsSixSecondsOnceThenLightsTheProjector() {
         Level lLevel = PlayTests.Started(false);
-        Level.Click(0);
         GetPowerEffect lPower = Add<GetPowerEffect>("Power", Vector3.zero);
         ParticleSystem lParticles = Add<ParticleSystem>("Particles", new Vector3(0, 0, 5));
         lParticles.gameObject.active = false;
@@ -211,17 +210,31 @@ public class LevelTests {
     [Fact]
     public void Job23_EnablerSwitchesTheEffectAndPortalResetsTheBall() {
         Level lLevel = PlayTests.Started(true);
-        PlayTests.ThrowAndRecord(lLevel);
-        Add<BallEffectEnabler>("Off", Vector3.zero).SendMessage("OnTriggerEnter", lLevel.Player.collider);
-        Assert.False(lLevel.Player.EnableBallEffect);
+        BallEffectEnabler lOff = Add<BallEffectEnabler>("Off", Vector3.zero);
         BallEffectEnabler lOn = Add<BallEffectEnabler>("On", Vector3.zero);
         lOn.EnableEffect = true;
+        // Before a first throw, then after one.
+        lOff.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        lOn.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        PlayTests.ThrowAndRecord(lLevel);
+        lOff.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Assert.False(lLevel.Player.EnableBallEffect);
         lOn.SendMessage("OnTriggerEnter", lLevel.Player.collider);
         Assert.True(lLevel.Player.EnableBallEffect);
         FireTwo(lLevel, false);
 
+        // A portal crossed in flight ends it, and the decal goes with the path.
+        Level.Box("Wall", new Vector3(0, 3, 5), new Vector3(10, 10, 0.2f));
         PlayTests.ThrowAndRecord(lLevel);
+        Input.SetMouseButton(1, true);
+        Level.Run(0.2f);
+        Assert.NotNull(GameObject.Find("Decal(Clone)"));
         Add<PortalScript>("Portal", Vector3.zero).SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Level.Run(0.1f);
+        Input.SetMouseButton(1, false);
+        Assert.True(lLevel.Player.IsControlable);
+        Assert.Null(GameObject.Find("Decal(Clone)"));
+        Level.Run(2);
         FireTwo(lLevel, false);
         PlayTests.ThrowAndRecord(lLevel);
         FireTwo(lLevel, true);

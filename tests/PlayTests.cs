@@ -161,6 +161,7 @@ public class PlayTests {
     public void Job14_PreviewShowsTheLineTheDecalAndTheMarkerAndToggles() {
         Level lLevel = Started(true);
         Level.Box("Wall", new Vector3(0, 3, 5), new Vector3(10, 10, 0.2f));
+        Level.Press(KeyCode.E);
         ThrowAndRecord(lLevel);
         GameObject lDecal = GameObject.Find("Decal(Clone)");
         Assert.Equal(4.9f, lDecal.transform.position.z, 2);
@@ -177,10 +178,10 @@ public class PlayTests {
         Assert.True(lMarker == null);
 
         Level.Press(KeyCode.E);
-        Assert.NotNull(GameObject.Find("LinePreview"));
-        Level.Press(KeyCode.E);
         Assert.Null(GameObject.Find("LinePreview"));
         Assert.Null(GameObject.Find("LineToBall"));
+        Level.Press(KeyCode.E);
+        Assert.NotNull(GameObject.Find("LinePreview"));
     }
 
     [Fact]
