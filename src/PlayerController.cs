@@ -261,9 +261,9 @@ public class PlayerController : MonoBehaviour {
             audio.Stop();
             audio.PlayOneShot(stepSounds[Random.Range(0, stepSounds.Count)]);
         }
-        else if((((uint)mController.collisionFlags) & ((uint)CollisionFlags.CollidedSides | (uint)CollisionFlags.CollidedAbove)) != 0) {
-            // Time spent pressed against walls or ceiling; past DeltaBeforeFalling the trajectory
-            // display is switched off with a sound.
+        else if((((uint)mController.collisionFlags) & ((uint)CollisionFlags.CollidedSides | (uint)CollisionFlags.CollidedAbove)) != 0 && IsExternVelocityAffected) {
+            // Time spent pressed against walls or ceiling during a flight; past DeltaBeforeFalling
+            // the flight is switched off with a sound.
             mTimeSinceLastContact += Time.deltaTime;
             if(mTimeSinceLastContact > DeltaBeforeFalling) {
                 FlyingSource.audio.PlayOneShot(mCurrentBall.GetComponent<TrajectoryBall>().OffTrajectory);
@@ -286,7 +286,7 @@ public class PlayerController : MonoBehaviour {
         // never exceeds 90 degrees.
         mRotationY = Mathf.Clamp(mRotationY, -60, (90 - Angle.Current));
 
-        transform.eulerAngles = new Vector3(0, rotationX, 0);
+        transform.localEulerAngles = new Vector3(0, rotationX, 0);
         AttachedCamera.transform.localEulerAngles = new Vector3(-mRotationY, 0, 0);
     }
 
@@ -408,6 +408,8 @@ public class PlayerController : MonoBehaviour {
     public void Respawn() {
         mVelocity = Vector3.zero;
         mInertia = Vector3.zero;
+        // Ends a flight in progress, so it does not pull the player back onto its path.
+        IsExternVelocityAffected = false;
         
         // Parents to the spawn point's parent to copy its local position, then detaches, so it
         // lands at the spawn point's world position.

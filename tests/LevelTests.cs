@@ -131,12 +131,16 @@ public class LevelTests {
         lLevel.Player.SendMessage("OnTriggerExit", lPlateform.collider);
         Assert.Null(lLevel.Player.transform.parent);
 
-        Application.Reset();
+        // Its rider turns with it.
+        lLevel = Level.Build(false);
         lPlateform = Plateform(false);
         lPlateform.Points[2].Position.rotation = Quaternion.AngleAxis(90, Vector3.up);
+        Application.Step(0.02f);
+        lLevel.Player.SendMessage("OnTriggerEnter", lPlateform.collider);
         Level.Run(6);
         Assert.Equal(4, lPlateform.transform.position.x, 3);
         Assert.Equal(90, lPlateform.transform.eulerAngles.y, 1);
+        Assert.Equal(90, lLevel.Player.transform.eulerAngles.y, 1);
         Assert.False(lPlateform.activated);
 
         Application.Reset();

@@ -144,11 +144,18 @@ public class PlayTests {
         ThrowAndRecord(lLevel);
         Level.Box("Wall", new Vector3(0, 3, 1), new Vector3(10, 10, 0.2f));
         Input.SetMouseButton(1, true);
-        Level.Run(0.6f);
-        Assert.Equal("off trajectory", lLevel.Player.FlyingSource.played[lLevel.Player.FlyingSource.played.Count - 1].name);
+        Level.Run(1);
+        Assert.Single(lLevel.Player.FlyingSource.played, c => c.name == "off trajectory");
         Assert.False(lLevel.Player.IsExternVelocityAffected);
         Assert.True(lLevel.Player.transform.position.z < 0.5f);
         Input.SetMouseButton(1, false);
+
+        lLevel = Level.Build(false);
+        lLevel.Player.HasBall = false;
+        Level.Box("Wall", new Vector3(0, 3, 1), new Vector3(10, 10, 0.2f));
+        Input.SetAxis("Vertical", 1);
+        Level.Run(2);
+        Assert.DoesNotContain(lLevel.Player.FlyingSource.played, c => c.name == "off trajectory");
 
         lLevel = Started(true);
         ThrowAndRecord(lLevel);
@@ -223,16 +230,30 @@ public class PlayTests {
 
     [Fact]
     public void Job16_DeathRespawnsAtTheLastSpawnPointAndSendsALoneBallBack() {
-        Level lLevel = Started(false);
+        Level lLevel = Started(true);
         SpawnPoint lCheckpoint = Level.Make("Checkpoint", new Vector3(5, 1, 5), null).AddComponent<SpawnPoint>();
         lCheckpoint.gameObject.SendMessage("OnTriggerEnter", lLevel.Player.collider);
-        Level.Click(0);
-        Level.Run(0.2f);
+        // Before a first throw.
         DeathTrigger lDeath = Level.Make("Death", Vector3.zero, null).AddComponent<DeathTrigger>();
         lDeath.gameObject.SendMessage("OnTriggerEnter", lLevel.Player.collider);
         Assert.Equal(new Vector3(5, 1, 5), lLevel.Player.transform.position);
         Assert.Equal("death", lLevel.Player.FlyingSource.clip.name);
+
+        Level.Click(0);
+        Level.Run(0.2f);
+        lDeath.gameObject.SendMessage("OnTriggerEnter", lLevel.Player.collider);
         Assert.True(lLevel.Player.CurrentBall.rigidbody.isKinematic);
+
+        // In flight: the flight ends at the checkpoint.
+        Level.Run(1);
+        ThrowAndRecord(lLevel);
+        Input.SetMouseButton(1, true);
+        Level.Run(0.3f);
+        lDeath.gameObject.SendMessage("OnTriggerEnter", lLevel.Player.collider);
+        Level.Run(0.5f);
+        Input.SetMouseButton(1, false);
+        Assert.Equal(new Vector3(5, 1, 5), lLevel.Player.transform.position);
+        Assert.True(lLevel.Player.IsControlable);
 
         Level.Run(1);
         Level.Click(0);
