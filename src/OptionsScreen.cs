@@ -90,11 +90,14 @@ public class OptionsScreen : MonoBehaviour
 			mController.InverseAxis = GUILayout.Toggle(mController.InverseAxis, string.Empty);
 			GUILayout.EndHorizontal();
 			
-			//	Crosshair
-			GUILayout.BeginHorizontal();
-			GUILayout.Label("Crosshair : ", GUILayout.ExpandWidth(false));
-			mController.CrossHair.active = GUILayout.Toggle(mController.CrossHair.active, string.Empty);
-			GUILayout.EndHorizontal();
+			//	Crosshair, for a player that has one
+			if( mController.CrossHair != null )
+			{
+				GUILayout.BeginHorizontal();
+				GUILayout.Label("Crosshair : ", GUILayout.ExpandWidth(false));
+				mController.CrossHair.active = GUILayout.Toggle(mController.CrossHair.active, string.Empty);
+				GUILayout.EndHorizontal();
+			}
 			
 			//	Quality
 			GUILayout.Space(30);

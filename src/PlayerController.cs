@@ -91,7 +91,9 @@ public class PlayerController : MonoBehaviour {
     void Start() {
         // The crosshair starts hidden, then saved options are read so sensitivity, axis inversion
         // and crosshair state apply before the first frame.
-        CrossHair.active = false;
+        if(CrossHair != null) {
+            CrossHair.active = false;
+        }
         LoadPref();
 
         if(CrossHair != null) {
@@ -463,7 +465,9 @@ public class PlayerController : MonoBehaviour {
         InverseAxis =           PlayerPrefs.GetInt("inverseY", InverseAxis ? 1 : 0) == 1;
         // Defaults to 4 when no progress has been saved.
         mMaxLevel =             PlayerPrefs.GetInt("maxLevel", 4);
-        CrossHair.active =      PlayerPrefs.GetInt("crosshair", CrossHair.active ? 1 : 0) == 1;
+        if(CrossHair != null) {
+            CrossHair.active =  PlayerPrefs.GetInt("crosshair", CrossHair.active ? 1 : 0) == 1;
+        }
         QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("quality", QualitySettings.GetQualityLevel()), true);
     }
 
@@ -475,7 +479,9 @@ public class PlayerController : MonoBehaviour {
         PlayerPrefs.SetInt("inverseY", InverseAxis ? 1 : 0);
         PlayerPrefs.SetInt("quality", QualitySettings.GetQualityLevel());
         PlayerPrefs.SetInt("maxLevel", mMaxLevel);
-        PlayerPrefs.SetInt("crosshair", CrossHair.active ? 1 : 0);
+        if(CrossHair != null) {
+            PlayerPrefs.SetInt("crosshair", CrossHair.active ? 1 : 0);
+        }
         PlayerPrefs.Save();
     }
 }

@@ -254,6 +254,15 @@ public class MenuTests {
         Assert.True(Application.hasQuit);
         Level.Press(KeyCode.F1);
         Assert.True(lOptions == null);
+
+        // A player with no crosshair starts, and its options leave that toggle out and save.
+        Level lLevel = Level.Build(false);
+        lLevel.Player.CrossHair = null;
+        Level.Run(1.2f);
+        Level.Press(KeyCode.Escape);
+        Assert.DoesNotContain("Crosshair : ", GUILayout.shown);
+        Gui("Return to game");
+        Assert.True(lLevel.Player.enabled);
     }
 
     [Fact]
