@@ -305,8 +305,9 @@ public class PlayerController : MonoBehaviour {
         // Jump is allowed only within 0.2 s of last being grounded.
         if (Input.GetKey(KeyCode.Space) && (Time.time - mLastGroundTime) < 0.2f)
         {
-            // Scaled by deltaTime, so jump height depends on frame time.
-            mVelocity.y = -Physics.gravity.y * 5.5f * Time.deltaTime;
+            // Scaled by the fixed time step, not the frame time, so the jump is the same at any frame
+            // rate.
+            mVelocity.y = -Physics.gravity.y * 5.5f * Time.fixedDeltaTime;
         }
 
         mVelocity += moveAmount;

@@ -43,10 +43,18 @@ public class PlayTests {
         Input.SetKey(KeyCode.Space, true);
         Application.Step(0.02f);
         Input.SetKey(KeyCode.Space, false);
-        Assert.True(lLevel.Player.transform.position.y > 1);
+        float lRise = lLevel.Player.transform.position.y - 1;
+        Assert.True(lRise > 0);
         Level.Run(1);
         Assert.Equal(1, lLevel.Player.transform.position.y, 2);
         Assert.True(lLevel.Player.mController.isGrounded);
+
+        // The same jump held as long at twice the frame rate rises as high.
+        Input.SetKey(KeyCode.Space, true);
+        Application.Step(0.01f);
+        Application.Step(0.01f);
+        Input.SetKey(KeyCode.Space, false);
+        Assert.Equal(lRise, lLevel.Player.transform.position.y - 1, 3);
     }
 
     [Fact]
