@@ -63,7 +63,7 @@ public class Trajectory {
 		}
 		poVector = Vector3.Lerp(mPoints[mCurrentIndex].Value, mPoints[mNextIndex].Value, (mCurrentTime - mPoints[mCurrentIndex].Key) / (mPoints[mNextIndex].Key - mPoints[mCurrentIndex].Key));
 		if(lBool){
-			mCurrentIndex = mNextIndex;
+			mCurrentIndex = mNextIndex - 1;
 		}
 		return true;
 	}

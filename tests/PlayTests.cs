@@ -131,6 +131,17 @@ public class PlayTests {
         Input.SetMouseButton(1, true);
         Application.Step(0.02f);
         Assert.True(lLevel.Player.IsExternVelocityAffected);
+
+        // A path read between its points: a step that passes a point, then one that stops on the next.
+        Trajectory lPath = new Trajectory();
+        lPath.Init();
+        lPath.RegisterPoint(Vector3.zero, 0);
+        lPath.RegisterPoint(Vector3.up, 0.25f);
+        lPath.RegisterPoint(Vector3.forward, 0.5f);
+        Vector3 lPoint;
+        lPath.GetNextPoint(0.375f, out lPoint);
+        Assert.True(lPath.GetNextPoint(0.125f, out lPoint));
+        Assert.Equal(1, lPoint.z);
     }
 
     [Fact]
