@@ -65,13 +65,13 @@ public class LevelTests {
         lRealDoor.gameObject.AddComponent<AudioSource>().clip = Level.Clip("door");
         lRealDoor.gameObject.AddComponent<Animation>().clip = new AnimationClip("open", 1);
         AnimationState lState = lRealDoor.animation["open"];
-        float[] lEnds = { 1, 0, 1 };
+        float[] lEnds = { 1, 0, 1, 0 };
         foreach(float lEnd in lEnds) {
             lRealDoor.Activated();
             Level.Run(1.2f);
             Assert.Equal(lEnd, lState.normalizedTime, 3);
         }
-        Assert.Equal(3, lRealDoor.audio.played.Count);
+        Assert.Equal(4, lRealDoor.audio.played.Count);
 
         RotatePlateform lRotate = Add<RotatePlateform>("Rotate", new Vector3(1, 0, 0));
         lRotate.LocalRotationAxe = Vector3.up;
