@@ -44,16 +44,16 @@ public class Buttons : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Lowers the veil's alpha to 0 from whatever value it holds, shows the stream percentage every
+	/// Raises the veil's alpha to 1 from whatever value it holds, shows the stream percentage every
 	/// 0.1 s, then loads the scene.
 	/// </summary>
 	protected IEnumerator loadLevel(int pLevel)
 	{
 		BlackVeil.gameObject.active = true;
-		while(BlackVeil.color.a > 0)
+		while(BlackVeil.color.a < 1)
 		{
 			Color lColor = BlackVeil.color;
-			lColor.a -= Time.deltaTime;
+			lColor.a += Time.deltaTime;
 			BlackVeil.color = lColor;
 			yield return null;
 		}

@@ -88,10 +88,10 @@ public class EndStoryAutomaton : MonoBehaviour
 	private IEnumerator loadStart()
 	{
 		BlackVeil.gameObject.active = true;
-		while(BlackVeil.color.a > 0)
+		while(BlackVeil.color.a < 1)
 		{
 			Color lColor = BlackVeil.color;
-			lColor.a -= Time.deltaTime;
+			lColor.a += Time.deltaTime;
 			BlackVeil.color = lColor;
 			yield return null;
 		}
@@ -102,6 +102,10 @@ public class EndStoryAutomaton : MonoBehaviour
 		{
 			lProgress = Application.GetStreamProgressForLevel(1);
 			
+			// The text faded out with the story, so it is shown again for the progress.
+			Color lTxtColor = LoadingTxt.material.color;
+			lTxtColor.a = 1;
+			LoadingTxt.material.color = lTxtColor;
 			LoadingTxt.text = "Loading : " + (int)(lProgress*100);
 			yield return new WaitForSeconds(0.1f);
 		}

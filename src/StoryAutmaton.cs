@@ -86,10 +86,10 @@ public class StoryAutmaton : MonoBehaviour
 		Screen.lockCursor = true;
 
 		BlackVeil.gameObject.active = true;
-		while(BlackVeil.color.a > 0)
+		while(BlackVeil.color.a < 1)
 		{
 			Color lColor = BlackVeil.color;
-			lColor.a -= Time.deltaTime;
+			lColor.a += Time.deltaTime;
 			BlackVeil.color = lColor;
 			yield return null;
 		}
