@@ -37,10 +37,10 @@ public class NewGameButton : Buttons
 	private IEnumerator loadLevel()
 	{
 		BlackVeil.gameObject.active = true;
-		while(BlackVeil.color.a > 0)
+		while(BlackVeil.color.a < 1)
 		{
 			Color lColor = BlackVeil.color;
-			lColor.a -= Time.deltaTime;
+			lColor.a += Time.deltaTime;
 			BlackVeil.color = lColor;
 			yield return null;
 		}

@@ -79,9 +79,10 @@ public class MenuTests {
         NewGameButton lButton = Button<NewGameButton>();
         Assert.True(Screen.showCursor);
         Application.SetStreamProgress(3, 0.42f);
-        Assert.Equal(-1, Click(lButton, 0.5f));
+        Assert.Equal(-1, Click(lButton, 1));
         Assert.Equal(0, PlayerPrefs.GetInt("maxLevel", -1));
         Assert.Equal("Loading : 42", lButton.LoadingTxt.text);
+        Assert.Equal(1, lButton.BlackVeil.color.a, 1);
         Application.SetStreamProgress(3, 1);
         Level.Run(0.2f);
         Assert.Equal(3, Application.loadedLevel);
@@ -102,6 +103,7 @@ public class MenuTests {
         PlayerPrefs.SetInt("maxLevel", 5);
         Assert.Equal(3, Click(lYes, 1));
         Assert.Equal(0, PlayerPrefs.GetInt("maxLevel"));
+        Assert.Equal(1, lYes.BlackVeil.color.a, 1);
 
         Application.Reset();
         NoButton lNo = new GameObject("No").AddComponent<NoButton>();
@@ -128,7 +130,9 @@ public class MenuTests {
     [Fact]
     public void Job06_CreditsLoadSceneTwoAndBackLoadsSceneOne() {
         Application.Reset();
-        Assert.Equal(2, Click(Button<CreditButton>(), 1));
+        CreditButton lCredits = Button<CreditButton>();
+        Assert.Equal(2, Click(lCredits, 1));
+        Assert.Equal(1, lCredits.BlackVeil.color.a, 1);
         Assert.Equal(1, Click(Button<BackToMenu>(), 1));
     }
 
@@ -161,6 +165,7 @@ public class MenuTests {
         Assert.Equal(0, MusiquePlayer.instance.audio.volume, 1);
         Assert.True(Screen.lockCursor);
         Assert.Equal(4, Application.loadedLevel);
+        Assert.Equal(1, lStory.BlackVeil.color.a, 1);
         Assert.Equal("door closed", lStory.audio.played[2].name);
 
         Application.Reset();
