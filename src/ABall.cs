@@ -95,7 +95,7 @@ public abstract class ABall : MonoBehaviour {
                 // because the submesh index is also the index into the renderer's materials array.
                 for(int i = 0; i < faces; ++i){
                     triangles = mesh.GetTriangles(i);          
-                    for(int t = 0; t < (int)(triangles.Length / 3.0f); ++t){
+                    for(int t = 0; t < triangles.Length / 3; ++t){
                         
                         if(triangles[t * 3 + 0] == meshTriangles[hit.triangleIndex * 3 + 0] &&
                            triangles[t * 3 + 1] == meshTriangles[hit.triangleIndex * 3 + 1] && 

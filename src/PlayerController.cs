@@ -170,7 +170,7 @@ public class PlayerController : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-        if ((transform.position.y < -1000)) {
+        if (transform.position.y < -1000) {
             Respawn();
         }
 
@@ -257,13 +257,13 @@ public class PlayerController : MonoBehaviour {
 
         // Plays a step sound only on the frame the controller first touches ground after being
         // airborne.
-        if((((uint)mController.collisionFlags) & ((uint)CollisionFlags.Below)) != 0 && !mWasGrounded) {
+        if((mController.collisionFlags & CollisionFlags.Below) != 0 && !mWasGrounded) {
             mLastObjectTouched = gameObject;
             audio.volume = .4f;
             audio.Stop();
             audio.PlayOneShot(stepSounds[Random.Range(0, stepSounds.Count)]);
         }
-        else if((((uint)mController.collisionFlags) & ((uint)CollisionFlags.CollidedSides | (uint)CollisionFlags.CollidedAbove)) != 0 && IsExternVelocityAffected) {
+        else if((mController.collisionFlags & (CollisionFlags.CollidedSides | CollisionFlags.CollidedAbove)) != 0 && IsExternVelocityAffected) {
             // Time spent pressed against walls or ceiling during a flight; past DeltaBeforeFalling
             // the flight is switched off with a sound.
             mTimeSinceLastContact += Time.deltaTime;
@@ -354,7 +354,7 @@ public class PlayerController : MonoBehaviour {
             gameObject.AddComponent<DevScreen>().mController = this;
         }
 
-        if(Input.GetKeyDown(KeyCode.E) && mCurrentBall != null && mCurrentBall != null) {
+        if(Input.GetKeyDown(KeyCode.E) && mCurrentBall != null) {
             TrajectoryBall tjBall = mCurrentBall.GetComponent<TrajectoryBall>();
             if(tjBall != null) {
                 tjBall.enableTrajectory = !tjBall.enableTrajectory;

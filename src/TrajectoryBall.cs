@@ -191,7 +191,7 @@ public class TrajectoryBall : ABall{
             int lSize = mTrajectory.Size;
 
             // Excludes layers 9 and 10 from the impact search.
-            uint lLayerMask = ~((1u << 9) | (1u << 10));
+            int lLayerMask = ~((1 << 9) | (1 << 10));
             RaycastHit hit = new RaycastHit();
 
             // Each ray spans two recorded steps, from point i-2 to point i, and the decal marks
@@ -203,7 +203,7 @@ public class TrajectoryBall : ABall{
 
                 Vector3 lAxis = lAfter - lBefore;
 
-                if (Physics.Raycast(new Ray(lBefore, lAxis), out hit, lAxis.magnitude, (int)lLayerMask))
+                if (Physics.Raycast(new Ray(lBefore, lAxis), out hit, lAxis.magnitude, lLayerMask))
                 {
                     mInstantiateDecal.transform.position = hit.point + (hit.normal * 0.001f);
                     mInstantiateDecal.transform.rotation = Quaternion.LookRotation(hit.normal);
