@@ -17,11 +17,8 @@ public class ParticulePreviewScript : MonoBehaviour {
 		mParticles = new List<ParticleSystem.Particle>();
 			
 		for(var i = 0; i < lSize - 1; i++){
-			//Number of particules
-			float lDistance = Vector3.Distance(mTrajectory.GetRaw(i), mTrajectory.GetRaw(i+1));
-			
-			// Exactly one particle per segment, so j/lCalcul is always 0 and each particle sits on
-			// point i; lDistance does not change the count.
+			// Number of particules: exactly one per segment, so j/lCalcul is always 0 and each
+			// particle sits on point i, whatever the segment's length.
 			float lCalcul = 1.0f;
 			
 			for(var j = 0; j < lCalcul; j++){
@@ -48,8 +45,6 @@ public class ParticulePreviewScript : MonoBehaviour {
 		//Instantiate particules
 		for(var i = 0; i < lSize - 1; i++){
 			//Number of particules
-			float lDistance = Vector3.Distance(mTrajectory.GetRaw(i), mTrajectory.GetRaw(i+1));
-			
 			float lCalcul = 1.0f;
 
 			for(var j = 0; j < lCalcul; j++){

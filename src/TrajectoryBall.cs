@@ -119,8 +119,6 @@ public class TrajectoryBall : ABall{
 			
 			//play the recorded trajectory
 			StartCoroutine(PlayTrajectory());
-		} else {
-			return;
 		}
 
     }
@@ -255,8 +253,6 @@ public class TrajectoryBall : ABall{
 	}
     
     void CreateLinePreview(){
-        int lSize = mTrajectory.Size;
-
         GameObject lNewLineGo = new GameObject("LinePreview");
         
         lNewLineGo.transform.parent = mTrajectoryPreview.transform;
