@@ -85,7 +85,7 @@ public abstract class ABall : MonoBehaviour {
                 // makes this lookup throw.
                 Mesh mesh = hit.collider.GetComponent<MeshCollider>().sharedMesh;
                     
-                int faces = mesh.subMeshCount;
+                int subMeshes = mesh.subMeshCount;
                 int index = -1;
                 
                 int[] meshTriangles = mesh.triangles;
@@ -93,7 +93,7 @@ public abstract class ABall : MonoBehaviour {
 
                 // Finds which submesh owns the hit triangle by comparing its three vertex indices,
                 // because the submesh index is also the index into the renderer's materials array.
-                for(int i = 0; i < faces; ++i){
+                for(int i = 0; i < subMeshes; ++i){
                     triangles = mesh.GetTriangles(i);          
                     for(int t = 0; t < triangles.Length / 3; ++t){
                         

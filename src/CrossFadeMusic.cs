@@ -21,27 +21,27 @@ public class CrossFadeMusic : MonoBehaviour {
 
 	private IEnumerator Fade()
 	{
-		float lBeginning = 0;
+		float lElapsed = 0;
 		// Starting volume is kept so the fade-in returns to this level.
 		float lVol = MusiquePlayer.instance.audio.volume;
 		float lHalfTimeFade = TimeToFade*.5f;
-		while(lBeginning < lHalfTimeFade)
+		while(lElapsed < lHalfTimeFade)
 		{
 			// First half: linear fade from lVol down to 0.
-			MusiquePlayer.instance.audio.volume = lVol - (lVol*(lBeginning/lHalfTimeFade));
+			MusiquePlayer.instance.audio.volume = lVol - (lVol*(lElapsed/lHalfTimeFade));
 			yield return null;
-			lBeginning += Time.deltaTime;
+			lElapsed += Time.deltaTime;
 		}
 		MusiquePlayer.instance.audio.clip = NewMusic;
 		// Immediately overwritten by the next loop's first frame, which starts near 0.
 		MusiquePlayer.instance.audio.volume = 1.0f;
 		MusiquePlayer.instance.audio.Play();
-		while(lBeginning < TimeToFade)
+		while(lElapsed < TimeToFade)
 		{
 			// Second half: linear rise from 0 back to lVol.
-			MusiquePlayer.instance.audio.volume = lVol - (lVol*(1-((lBeginning-lHalfTimeFade)/(TimeToFade-lHalfTimeFade))));
+			MusiquePlayer.instance.audio.volume = lVol - (lVol*(1-((lElapsed-lHalfTimeFade)/(TimeToFade-lHalfTimeFade))));
 			yield return null;
-			lBeginning += Time.deltaTime;
+			lElapsed += Time.deltaTime;
 		}
 	}
 }

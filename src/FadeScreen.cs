@@ -7,14 +7,14 @@ using UnityEngine;
 public class FadeScreen : MonoBehaviour 
 {
 	public float Duration;
-	private float mStartingTime;
+	private float mElapsedTime;
 	
 	public float FadeInTime = -1;
 	public float FadeOutTime = -1;	
 	
 	void Start () 
 	{
-		mStartingTime = Time.deltaTime;
+		mElapsedTime = Time.deltaTime;
 	}
 	
 	void Update () 
@@ -22,9 +22,9 @@ public class FadeScreen : MonoBehaviour
 		// Example: FadeIn 1, Duration 2, FadeOut 1. Alpha goes 1→0 over 0–1 s, stays 0 over 1–3 s,
 		// goes 0→1 over 3–4 s, and the component ends after 4 s.
 		float lBlockTime = Duration + Mathf.Max(FadeInTime, 0);
-		mStartingTime += Time.deltaTime;
+		mElapsedTime += Time.deltaTime;
 		
-		if( mStartingTime > lBlockTime + Mathf.Max(0, FadeOutTime) )
+		if( mElapsedTime > lBlockTime + Mathf.Max(0, FadeOutTime) )
 		{
 			// The final alpha is 1 only when a fade-out was configured.
 			if( FadeOutTime >= 0)
@@ -45,18 +45,18 @@ public class FadeScreen : MonoBehaviour
 			gameObject.active = false;
 		}
 		
-		if( FadeInTime != -1 && mStartingTime <= FadeInTime )
+		if( FadeInTime != -1 && mElapsedTime <= FadeInTime )
 		{
 			 Color lColor = guiTexture.color;
 			// Goes linearly from 1 at time 0 to 0 at FadeInTime.
-			lColor.a = 1.0f - (mStartingTime / (FadeInTime));
+			lColor.a = 1.0f - (mElapsedTime / (FadeInTime));
 			guiTexture.color = lColor;
 		}
-		else if( FadeOutTime != -1 && mStartingTime >= lBlockTime )
+		else if( FadeOutTime != -1 && mElapsedTime >= lBlockTime )
 		{
 			 Color lColor = guiTexture.color;
 			// Goes linearly from 0 at lBlockTime to 1 at lBlockTime + FadeOutTime.
-			lColor.a = (mStartingTime - lBlockTime) / (FadeOutTime );
+			lColor.a = (mElapsedTime - lBlockTime) / (FadeOutTime );
 			guiTexture.color = lColor;
 		}
 		else 

@@ -33,21 +33,21 @@ public class GetPowerEffect : MonoBehaviour {
     /// ball colour ramp, then control returns and Proj appears.
     /// </summary>
     public IEnumerator BlockPlayer(PlayerController pCtrl) {
-        float                   startingTime = 0;
+        float                   elapsedTime = 0;
         for(int i = 0; i < PartSys.Count; ++i) {
             PartSys[i].gameObject.active = true;
         }
         pCtrl.IsControlable = false;
-        GameObject go = new GameObject("LightBall");
-        go.AddComponent<Light>().type = LightType.Point;
-        go.transform.parent = pCtrl.CurrentBall.transform;
-        go.transform.localPosition = Vector3.zero;
+        GameObject lightball = new GameObject("LightBall");
+        lightball.AddComponent<Light>().type = LightType.Point;
+        lightball.transform.parent = pCtrl.CurrentBall.transform;
+        lightball.transform.localPosition = Vector3.zero;
         BallSystem.gameObject.active = true;
 
         Source.Play();
 
         Vector3                 playerPositionRef = pCtrl.AttachedCamera.transform.localPosition;
-        while(startingTime < 6) {
+        while(elapsedTime < 6) {
             ParticleSystem.Particle[]   particules = new ParticleSystem.Particle[10000];
             for(int i = 0; i < PartSys.Count; ++i) {
                 int         num = PartSys[i].GetParticles(particules);
@@ -67,11 +67,11 @@ public class GetPowerEffect : MonoBehaviour {
             rand.y *= Mathf.Sign(rand.y);
             pCtrl.AttachedCamera.transform.localPosition = playerPositionRef + new Vector3(rand.x, rand.y, 0) * 0.05f;
             // Light peaks at 11 halfway (3 s) and returns to 1 at 6 s.
-            go.light.intensity = 1 + Mathf.Sin(startingTime / 6f * Mathf.PI) * 10;
-            pCtrl.CurrentBall.GetComponent<TrajectoryBall>().MeshObj.renderer.material.SetColor("_diffusecolor", new Color(startingTime / 6f, startingTime / 6f, startingTime / 6f, 1));
+            lightball.light.intensity = 1 + Mathf.Sin(elapsedTime / 6f * Mathf.PI) * 10;
+            pCtrl.CurrentBall.GetComponent<TrajectoryBall>().MeshObj.renderer.material.SetColor("_diffusecolor", new Color(elapsedTime / 6f, elapsedTime / 6f, elapsedTime / 6f, 1));
             BallSystem.transform.position = pCtrl.CurrentBall.transform.position;
             yield return null;
-            startingTime += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
         }
         // Restores the camera position saved before the shake.
         pCtrl.AttachedCamera.transform.localPosition = playerPositionRef;

@@ -17,15 +17,15 @@ public class ParticulePreviewScript : MonoBehaviour {
 		mParticles = new List<ParticleSystem.Particle>();
 			
 		for(var i = 0; i < lSize - 1; i++){
-			// Number of particules: exactly one per segment, so j/lCalcul is always 0 and each
+			// Number of particules: exactly one per segment, so j/lPerSegment is always 0 and each
 			// particle sits on point i, whatever the segment's length.
-			float lCalcul = 1.0f;
+			float lPerSegment = 1.0f;
 			
-			for(var j = 0; j < lCalcul; j++){
+			for(var j = 0; j < lPerSegment; j++){
 				ParticleSystem.Particle lPart = new ParticleSystem.Particle();
 				//Calcul
 				lPart.velocity = Vector3.zero;
-				lPart.position = Vector3.Lerp(mTrajectory.GetRaw(i), mTrajectory.GetRaw(i+1), j/lCalcul);
+				lPart.position = Vector3.Lerp(mTrajectory.GetRaw(i), mTrajectory.GetRaw(i+1), j/lPerSegment);
 				// A very long lifetime keeps the manually set particles from expiring between
 				// rebuilds.
 				lPart.lifetime = 1000.0f;
@@ -45,13 +45,13 @@ public class ParticulePreviewScript : MonoBehaviour {
 		//Instantiate particules
 		for(var i = 0; i < lSize - 1; i++){
 			//Number of particules
-			float lCalcul = 1.0f;
+			float lPerSegment = 1.0f;
 
-			for(var j = 0; j < lCalcul; j++){
+			for(var j = 0; j < lPerSegment; j++){
 				ParticleSystem.Particle lPart = new ParticleSystem.Particle();
 				//Calcul
 				lPart.velocity = Vector3.zero;
-				lPart.position = Vector3.Lerp(mTrajectory.GetRaw(i), mTrajectory.GetRaw(i+1), j/lCalcul);
+				lPart.position = Vector3.Lerp(mTrajectory.GetRaw(i), mTrajectory.GetRaw(i+1), j/lPerSegment);
 				// Small vertical jitter of up to 0.005 each frame.
 				lPart.position += Vector3.up * Random.Range(-0.005f, 0.005f);
 				lPart.lifetime = 1000.0f;

@@ -31,25 +31,25 @@ public class ParticulesToGoal : MonoBehaviour {
         }
 
         ParticleSystem.Particle[] ps = new ParticleSystem.Particle[10000];
-        int nNum = particleSystem.GetParticles(ps);
-        for(int i = 0; i < nNum; i++) {
-            float Delta = ps[i].position.y - transform.position.y;
+        int num = particleSystem.GetParticles(ps);
+        for(int i = 0; i < num; i++) {
+            float height = ps[i].position.y - transform.position.y;
             // Fraction of lifetime used, 0 at birth to 1 at death, sets height between here and
             // Goal.
-            float DlgLrp = (ps[i].startLifetime - ps[i].lifetime) / ps[i].startLifetime;
-            float y = Mathf.Lerp(transform.position.y, Goal.transform.position.y, DlgLrp);
+            float lifeFraction = (ps[i].startLifetime - ps[i].lifetime) / ps[i].startLifetime;
+            float y = Mathf.Lerp(transform.position.y, Goal.transform.position.y, lifeFraction);
             if(ps[i].velocity.y < 0) {
                 Vector2 v = UnityEngine.Random.insideUnitCircle.normalized * 0.6f;
                 ps[i].velocity = new Vector3(v.x, 0, v.y);
             }
             // Rotates velocity 180 degrees per second around up, giving the spiral.
-            ps[i].velocity = Quaternion.AngleAxis(180 * UnityEngine.Time.deltaTime, Vector3.up) * ps[i].velocity;
+            ps[i].velocity = Quaternion.AngleAxis(180 * Time.deltaTime, Vector3.up) * ps[i].velocity;
             // Radius is zero at both ends and widest halfway up.
-            float Mlt = Mathf.Sin((Delta / mLength) * Mathf.PI);
-            Vector2 Vec2 = new Vector2(ps[i].velocity.x * Mlt, ps[i].velocity.z * Mlt);
-            ps[i].position = new Vector3(transform.position.x + Vec2.x, y, transform.position.z + Vec2.y);
+            float radius = Mathf.Sin((height / mLength) * Mathf.PI);
+            Vector2 offset = new Vector2(ps[i].velocity.x * radius, ps[i].velocity.z * radius);
+            ps[i].position = new Vector3(transform.position.x + offset.x, y, transform.position.z + offset.y);
         }
 
-        particleSystem.SetParticles(ps, nNum);
+        particleSystem.SetParticles(ps, num);
     }
 }

@@ -105,13 +105,13 @@ public class PlayerController : MonoBehaviour {
 
         instance = this;
 
-        MusiquePlayer _lMusiqueplayer = MusiquePlayer.instance;
+        MusiquePlayer lMusiquePlayer = MusiquePlayer.instance;
         // Restarts the music only when the level clip differs, so a track carried over between
         // levels keeps playing.
-        if(_lMusiqueplayer.audio.clip != MusiqueLevel) {
-            _lMusiqueplayer.audio.volume = .5f;
-            _lMusiqueplayer.audio.clip = MusiqueLevel;
-            _lMusiqueplayer.audio.Play();
+        if(lMusiquePlayer.audio.clip != MusiqueLevel) {
+            lMusiquePlayer.audio.volume = .5f;
+            lMusiquePlayer.audio.clip = MusiqueLevel;
+            lMusiquePlayer.audio.Play();
         }
 
         mController = GetComponent<CharacterController>();
@@ -187,7 +187,7 @@ public class PlayerController : MonoBehaviour {
             mInertia = Vector3.zero;
         }
 
-        Vector3 mMoovingVelocityDelta = Vector3.zero;
+        Vector3 lMovingVelocityDelta = Vector3.zero;
 
         if (IsGravityAffected) {
             ApplyGravity();
@@ -232,20 +232,20 @@ public class PlayerController : MonoBehaviour {
             if(mController.isGrounded) {
                 mVelocity.y = 0;
             }
-            mMoovingVelocityDelta += mMovingPlateform.mVelocity;
+            lMovingVelocityDelta += mMovingPlateform.mVelocity;
         }
 
         if (IsExternVelocityAffected) {
             // External velocity is applied as a raw displacement, not scaled by deltaTime, and
             // consumed once.
-            mController.Move(mExternVelocity + mMoovingVelocityDelta);
+            mController.Move(mExternVelocity + lMovingVelocityDelta);
             mExternVelocity = Vector3.zero;
         }
         else
         {
             // Platform delta is already a displacement, so only the player's own velocity is
             // scaled by deltaTime.
-            mController.Move(mVelocity * Time.deltaTime + mMoovingVelocityDelta);
+            mController.Move(mVelocity * Time.deltaTime + lMovingVelocityDelta);
         }
 
         if(mMovingPlateform) {

@@ -15,10 +15,10 @@ public class PortalScript : MonoBehaviour {
 	void OnTriggerEnter(Collider other)
 	{
 		// Only objects carrying PlayerController are reset; anything else passes through.
-		PlayerController ball = other.gameObject.GetComponent<PlayerController>();
-		if(ball != null)
+		PlayerController lPlayer = other.gameObject.GetComponent<PlayerController>();
+		if(lPlayer != null)
 		{
-			ball.ResetBall();
+			lPlayer.ResetBall();
 		}
 	}
 }

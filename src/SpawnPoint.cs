@@ -14,11 +14,11 @@ public class SpawnPoint : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other)
 	{
-		PlayerController ball = other.GetComponent<PlayerController>();
-		if(ball != null)
+		PlayerController lPlayer = other.GetComponent<PlayerController>();
+		if(lPlayer != null)
 		{
 			// The last spawn point touched replaces the previous one, whatever its distance.
-			ball.SpawnClosest = this;
+			lPlayer.SpawnClosest = this;
 		}
 	}
 }

@@ -45,8 +45,8 @@ public class TargetActivator : MonoBehaviour {
             mActivated = true;
 
             // Every listed action fires once per activation.
-            foreach(var btn in Targets) {
-                btn.Activated();
+            foreach(var target in Targets) {
+                target.Activated();
             }
             audio.PlayOneShot(Sound);
 

@@ -50,7 +50,7 @@ public class Trajectory {
 	/// Requires at least two points. Returns false when the accumulated time passes the last point.
 	/// </summary>
 	public bool GetNextPoint(float pDeltaTime, out Vector3 poVector){
-		bool lBool = false;
+		bool lAdvanced = false;
 		mCurrentTime += pDeltaTime;
 		while(mCurrentTime > mPoints[mNextIndex].Key){
 			if(mNextIndex + 1 >= mPoints.Count){
@@ -58,11 +58,11 @@ public class Trajectory {
 				//drop
 				return false;
 			}
-			lBool = true;
+			lAdvanced = true;
 			mNextIndex++;
 		}
 		poVector = Vector3.Lerp(mPoints[mCurrentIndex].Value, mPoints[mNextIndex].Value, (mCurrentTime - mPoints[mCurrentIndex].Key) / (mPoints[mNextIndex].Key - mPoints[mCurrentIndex].Key));
-		if(lBool){
+		if(lAdvanced){
 			mCurrentIndex = mNextIndex - 1;
 		}
 		return true;

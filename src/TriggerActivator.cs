@@ -16,9 +16,9 @@ public class TriggerActivator : TargetActivator {
         {
             mActivated = true;
 
-            foreach (var btn in Targets)
+            foreach (var target in Targets)
             {
-                btn.Activated();
+                target.Activated();
             }
 
             if(TimeBeforeReactivation != -1) {
