@@ -2,14 +2,14 @@ using UnityEngine;
 using System.Collections.Generic;
 using Xunit;
 
-// Jobs 18 to 25: targets, actions, platforms, surfaces, the ball's power, music and effects.
+// Targets, actions, platforms, surfaces, the ball's power, music and effects.
 public class LevelTests {
     static void Hit(Component pTarget, GameObject pBy) {
         pTarget.gameObject.SendMessage("OnCollisionEnter", new Collision(pBy));
     }
 
     [Fact]
-    public void Job18_BallHitColoursTheTargetAndFiresItsActionsOnce() {
+    public void BallHitColoursTheTargetAndFiresItsActionsOnce() {
         Level lLevel = Level.Build(false);
         Level.Run(1.2f);
         Hit(lLevel.Target, lLevel.Floor);
@@ -25,7 +25,7 @@ public class LevelTests {
     }
 
     [Fact]
-    public void Job18_TargetRearmsAfterItsDelayAndTriggerFiresOnThePlayer() {
+    public void TargetRearmsAfterItsDelayAndTriggerFiresOnThePlayer() {
         Level lLevel = Level.Build(false);
         lLevel.Target.TimeBeforeReactivation = 2;
         Level.Run(0.1f);
@@ -53,7 +53,7 @@ public class LevelTests {
     }
 
     [Fact]
-    public void Job19_ActionsOpenCloseTurnAndCollapse() {
+    public void ActionsOpenCloseTurnAndCollapse() {
         Application.Reset();
         ActivatorDoor lDoor = Add<ActivatorDoor>("Door", Vector3.zero);
         Application.Step(0.02f);
@@ -116,7 +116,7 @@ public class LevelTests {
     }
 
     [Fact]
-    public void Job20_PlatformVisitsItsPointsWaitsAndCarriesThePlayer() {
+    public void PlatformVisitsItsPointsWaitsAndCarriesThePlayer() {
         Level lLevel = Level.Build(false);
         MovingPlateform lPlateform = Plateform(true);
         Application.Step(0.02f);
@@ -154,7 +154,7 @@ public class LevelTests {
     }
 
     [Fact]
-    public void Job21_BouncySurfacePushesALeavingBallAndGrillePushesThePlayer() {
+    public void BouncySurfacePushesALeavingBallAndGrillePushesThePlayer() {
         Level lLevel = PlayTests.Started(false);
         Level.Click(0);
         Rigidbody lBall = lLevel.Player.CurrentBall.rigidbody;
@@ -170,7 +170,7 @@ public class LevelTests {
     }
 
     [Fact]
-    public void Job22_PowerEffectRunsItsSixSecondsOnceThenLightsTheProjector() {
+    public void PowerEffectRunsItsSixSecondsOnceThenLightsTheProjector() {
         Level lLevel = PlayTests.Started(false);
         GetPowerEffect lPower = Add<GetPowerEffect>("Power", Vector3.zero);
         ParticleSystem lParticles = Add<ParticleSystem>("Particles", new Vector3(0, 0, 5));
@@ -212,7 +212,7 @@ public class LevelTests {
     }
 
     [Fact]
-    public void Job23_EnablerSwitchesTheEffectAndPortalResetsTheBall() {
+    public void EnablerSwitchesTheEffectAndPortalResetsTheBall() {
         Level lLevel = PlayTests.Started(true);
         BallEffectEnabler lOff = Add<BallEffectEnabler>("Off", Vector3.zero);
         BallEffectEnabler lOn = Add<BallEffectEnabler>("On", Vector3.zero);
@@ -245,7 +245,7 @@ public class LevelTests {
     }
 
     [Fact]
-    public void Job24_OneMusicPlayerCrossFadesStartsAndSwitchesOnLoading() {
+    public void OneMusicPlayerCrossFadesStartsAndSwitchesOnLoading() {
         Level lLevel = PlayTests.Started(false);
         AudioSource lMusic = MusiquePlayer.instance.audio;
         Assert.Equal(lLevel.Player.MusiqueLevel, lMusic.clip);
@@ -293,7 +293,7 @@ public class LevelTests {
     }
 
     [Fact]
-    public void Job25_EffectsFadeShowDustRemoveThemselvesSpiralAndSendMessages() {
+    public void EffectsFadeShowDustRemoveThemselvesSpiralAndSendMessages() {
         Application.Reset();
         FadeScreen lFade = Add<GUITexture>("Overlay", Vector3.zero).gameObject.AddComponent<FadeScreen>();
         lFade.FadeInTime = 1;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 to 10: the title, the menus, the stories and the in-game screens.
+// The title, the menus, the stories and the in-game screens.
 public class MenuTests {
     static readonly Color Grey = new Color(0.44f, 0.43f, 0.38f);
 
@@ -23,7 +23,7 @@ public class MenuTests {
     }
 
     [Fact]
-    public void Job01_TitleFadesInPlaysWhitensFadesOutThenLoadsSceneOne() {
+    public void TitleFadesInPlaysWhitensFadesOutThenLoadsSceneOne() {
         Application.Reset();
         StartScreenBall lTitle = new GameObject("Ball").AddComponent<StartScreenBall>();
         lTitle.gameObject.AddComponent<AudioSource>().clip = Level.Clip("title");
@@ -55,7 +55,7 @@ public class MenuTests {
     }
 
     [Fact]
-    public void Job02_ButtonsWhitenOnHoverAndGreyOnExitAndReenable() {
+    public void ButtonsWhitenOnHoverAndGreyOnExitAndReenable() {
         Application.Reset();
         CreditButton lButton = Button<CreditButton>();
         Assert.Equal(Grey, lButton.guiText.material.color);
@@ -74,7 +74,7 @@ public class MenuTests {
     }
 
     [Fact]
-    public void Job03_NewGameWritesTheSaveAndLoadsSceneThreeOrAsksFirst() {
+    public void NewGameWritesTheSaveAndLoadsSceneThreeOrAsksFirst() {
         Application.Reset();
         NewGameButton lButton = Button<NewGameButton>();
         Assert.True(Screen.showCursor);
@@ -97,7 +97,7 @@ public class MenuTests {
     }
 
     [Fact]
-    public void Job04_YesResetsTheSaveAndNoShowsTheMenuAgain() {
+    public void YesResetsTheSaveAndNoShowsTheMenuAgain() {
         Application.Reset();
         YesButton lYes = Button<YesButton>();
         PlayerPrefs.SetInt("maxLevel", 5);
@@ -118,7 +118,7 @@ public class MenuTests {
     }
 
     [Fact]
-    public void Job05_ContinueLoadsTheSavedLevelPlusFour() {
+    public void ContinueLoadsTheSavedLevelPlusFour() {
         Application.Reset();
         ContinueButton lButton = Button<ContinueButton>();
         Assert.Equal(new Color(0, 0, 0), lButton.guiText.material.color);
@@ -128,7 +128,7 @@ public class MenuTests {
     }
 
     [Fact]
-    public void Job06_CreditsLoadSceneTwoAndBackLoadsSceneOne() {
+    public void CreditsLoadSceneTwoAndBackLoadsSceneOne() {
         Application.Reset();
         CreditButton lCredits = Button<CreditButton>();
         Assert.Equal(2, Click(lCredits, 1));
@@ -147,7 +147,7 @@ public class MenuTests {
     }
 
     [Fact]
-    public void Job07_IntroTellsTheStoryThenLoadsSceneFourOrSkips() {
+    public void IntroTellsTheStoryThenLoadsSceneFourOrSkips() {
         Application.Reset();
         StoryAutmaton lStory = Story<StoryAutmaton>();
         lStory.BallArrived = Level.Clip("ball");
@@ -182,7 +182,7 @@ public class MenuTests {
     }
 
     [Fact]
-    public void Job08_EndingPlaysItsMusicAndLinesThenLoadsSceneOneOrSkips() {
+    public void EndingPlaysItsMusicAndLinesThenLoadsSceneOneOrSkips() {
         Application.Reset();
         EndStoryAutomaton lEnd = Story<EndStoryAutomaton>();
         lEnd.Clip = new AudioClip("ending", 60);
@@ -220,7 +220,7 @@ public class MenuTests {
     }
 
     [Fact]
-    public void Job09_OptionsPauseSetAndSaveThePreferencesAndListTheLevels() {
+    public void OptionsPauseSetAndSaveThePreferencesAndListTheLevels() {
         OptionsScreen lOptions = Options(2);
         Assert.Equal(0, Time.timeScale);
         Assert.False(Screen.lockCursor);
@@ -271,7 +271,7 @@ public class MenuTests {
     }
 
     [Fact]
-    public void Job10_DeveloperScreenListsEveryScene() {
+    public void DeveloperScreenListsEveryScene() {
         Level lLevel = Level.Build(false);
         Level.Run(1.2f);
         Level.Press(KeyCode.F12);

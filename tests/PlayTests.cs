@@ -3,7 +3,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Jobs 11 to 17: the player, the ball, its recorded flight and what rests on them.
+// The player, the ball, its recorded flight and what rests on them.
 public class PlayTests {
     public static Level Started(bool pEffect) {
         Level lLevel = Level.Build(pEffect);
@@ -12,7 +12,7 @@ public class PlayTests {
     }
 
     [Fact]
-    public void Job11_VeilFadesThenPlayerWalksLooksAndLands() {
+    public void VeilFadesThenPlayerWalksLooksAndLands() {
         Level lLevel = Level.Build(false);
         Level.Run(0.5f);
         Assert.False(lLevel.Player.IsControlable);
@@ -38,7 +38,7 @@ public class PlayTests {
     }
 
     [Fact]
-    public void Job11_JumpsOnlyNearTheGroundAndFallsBack() {
+    public void JumpsOnlyNearTheGroundAndFallsBack() {
         Level lLevel = Started(false);
         Input.SetKey(KeyCode.Space, true);
         Application.Step(0.02f);
@@ -58,7 +58,7 @@ public class PlayTests {
     }
 
     [Fact]
-    public void Job12_ClickLaunchesThenRecallsTheBall() {
+    public void ClickLaunchesThenRecallsTheBall() {
         Level lLevel = Started(false);
         GameObject lBall = lLevel.Player.CurrentBall;
         lLevel.Player.Angle.Current = 45;
@@ -104,7 +104,7 @@ public class PlayTests {
     }
 
     [Fact]
-    public void Job13_RightButtonFliesThePlayerAlongTheRecordedPathOncePerLanding() {
+    public void RightButtonFliesThePlayerAlongTheRecordedPathOncePerLanding() {
         Level lLevel = Started(true);
         float lTop = ThrowAndRecord(lLevel);
         Assert.True(lLevel.Player.CurrentBall.rigidbody.isKinematic);
@@ -145,7 +145,7 @@ public class PlayTests {
     }
 
     [Fact]
-    public void Job13_FlightStopsOnReleaseOrAgainstAWallAndNeedsTheEffectAndAPath() {
+    public void FlightStopsOnReleaseOrAgainstAWallAndNeedsTheEffectAndAPath() {
         Level lLevel = Started(false);
         lLevel.Player.Angle.Current = 60;
         Level.Click(0);
@@ -184,7 +184,7 @@ public class PlayTests {
     }
 
     [Fact]
-    public void Job14_PreviewShowsTheLineTheDecalAndTheMarkerAndToggles() {
+    public void PreviewShowsTheLineTheDecalAndTheMarkerAndToggles() {
         Level lLevel = Started(true);
         Level.Box("Wall", new Vector3(0, 3, 5), new Vector3(10, 10, 0.2f));
         Level.Press(KeyCode.E);
@@ -211,7 +211,7 @@ public class PlayTests {
     }
 
     [Fact]
-    public void Job15_ImpactPlaysOneClipOfTheMatchingSurfaceAFrame() {
+    public void ImpactPlaysOneClipOfTheMatchingSurfaceAFrame() {
         Level lLevel = Started(false);
         GameObject lBall = lLevel.Player.CurrentBall;
         lBall.SendMessage("OnCollisionEnter", new Collision(lLevel.Floor));
@@ -248,7 +248,7 @@ public class PlayTests {
     }
 
     [Fact]
-    public void Job16_DeathRespawnsAtTheLastSpawnPointAndSendsALoneBallBack() {
+    public void DeathRespawnsAtTheLastSpawnPointAndSendsALoneBallBack() {
         Level lLevel = Started(true);
         SpawnPoint lCheckpoint = Level.Make("Checkpoint", new Vector3(5, 1, 5), null).AddComponent<SpawnPoint>();
         lCheckpoint.gameObject.SendMessage("OnTriggerEnter", lLevel.Player.collider);
@@ -285,7 +285,7 @@ public class PlayTests {
     }
 
     [Fact]
-    public void Job17_PreferencesLoadAtStartAndProgressSavesOnANewHighestLevel() {
+    public void PreferencesLoadAtStartAndProgressSavesOnANewHighestLevel() {
         Level lLevel = Level.Build(false);
         PlayerPrefs.SetFloat("mousesensitivity", 0.25f);
         PlayerPrefs.SetInt("inverseY", 1);
