@@ -130,7 +130,7 @@ public class PlayerController : MonoBehaviour {
                 mCurrentBall.GetComponent<ABall>().EffectEnable = false;
             }
             else {
-                mCurrentBall.GetComponent<TrajectoryBall>().MeshObj.renderer.material.SetColor("_diffusecolor", new Color(1, 1, 1, 1));
+                mCurrentBall.GetComponent<TrajectoryBall>().MeshObj.renderer.material.SetColor("_diffusecolor", Color.white);
                 GameObject lightball = new GameObject("LightBall");
                 lightball.AddComponent<Light>().type = LightType.Point;
                 lightball.transform.parent = mCurrentBall.transform;

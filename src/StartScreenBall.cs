@@ -60,7 +60,7 @@ public class StartScreenBall : MonoBehaviour {
 		BallRenderer.material.SetColor("_diffusecolor", new Color(lColorTone,lColorTone,lColorTone,1));
 
 		// Ball moves from z = 1 to z = -0.5 as tone reaches 1.
-		transform.position = new Vector3(0,0,1.0f) - (Vector3.forward*lColorTone*1.5f);
+		transform.position = Vector3.forward - (Vector3.forward*lColorTone*1.5f);
 
 		if(mTimeSinceBeginning > TimeToWhite+1)
 		{
@@ -78,7 +78,7 @@ public class StartScreenBall : MonoBehaviour {
 
 	private IEnumerator LoadingLevel()
 	{
-		LoadingText.material.color = new Color(1.0f,1.0f,1.0f,1.0f);
+		LoadingText.material.color = Color.white;
 		mLoading = true;
 		while(!Application.CanStreamedLevelBeLoaded(1))
 		{

@@ -316,7 +316,7 @@ public class TrajectoryBall : ABall{
 			// are consumed one per frame regardless of their recorded times.
 			if(lTime < lTimer){
 			} else {
-				Vector3 lVector = (lNewLocalToWorld.MultiplyPoint(lPos) + new Vector3(0,1,0)) - mCreator.transform.position;
+				Vector3 lVector = (lNewLocalToWorld.MultiplyPoint(lPos) + Vector3.up) - mCreator.transform.position;
                 mCreator.mExternVelocity = lVector;
                 
                 // Pitch stays within 0.95–1.0 and rises with height above the first point. For
@@ -333,9 +333,9 @@ public class TrajectoryBall : ABall{
 		// is taken from the second-to-last point toward the player instead. A flight ended elsewhere
 		// (a reset or a respawn) carries none.
 		if(mCreator.IsExternVelocityAffected && mTrajectory.GetNextRaw(out lPos, out lTime)){
-			mCreator.mInertia = lNewLocalToWorld.MultiplyPoint(lPos) + new Vector3(0,1,0) - mCreator.transform.position;
+			mCreator.mInertia = lNewLocalToWorld.MultiplyPoint(lPos) + Vector3.up - mCreator.transform.position;
 		} else if(mCreator.IsExternVelocityAffected) {
-			mCreator.mInertia = mCreator.transform.position - (lNewLocalToWorld.MultiplyPoint(mTrajectory.GetRaw(mTrajectory.Size - 2)) + new Vector3(0,1,0));
+			mCreator.mInertia = mCreator.transform.position - (lNewLocalToWorld.MultiplyPoint(mTrajectory.GetRaw(mTrajectory.Size - 2)) + Vector3.up);
 		}
 
 		StartCoroutine(SoundFadeOut());
